@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>
+/// Boost event handler.
+/// </summary>
+public delegate void BoostEventHandler(BoostState state);

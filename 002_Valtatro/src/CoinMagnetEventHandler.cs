@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>
+/// Coin magnet event handler.
+/// </summary>
+public delegate void CoinMagnetEventHandler(CoinMagnetState state);

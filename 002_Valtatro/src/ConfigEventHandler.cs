@@ -1,0 +1,4 @@
+/// <summary>
+/// event handler for config events
+/// </summary>
+public delegate void ConfigEventHandler();

@@ -1,0 +1,26 @@
+using System;
+
+public class LayoutAnalysis : IComparable<LayoutAnalysis>
+{
+	public LayoutAnalysis(string name, float maxDensity, float averageDensity)
+	{
+		Name = name;
+		
+		MaxDensity = maxDensity;
+		AverageDensity = averageDensity;
+	}
+	
+	public string Name { get; private set; }
+
+	public float MaxDensity { get; private set; }
+	public float AverageDensity { get; private set; }
+	
+	public string Entry { get { return Name + "," + MaxDensity + "," + AverageDensity; } }
+	
+	public int CompareTo(LayoutAnalysis other)
+	{
+		// Sorts by max density, highest first. It never returns 0, even for equal values or for
+		// the same instance.
+		return MaxDensity > other.MaxDensity ? -1 : 1;
+	}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>
+/// event handler for player updates
+/// </summary>
+public delegate void PlayerAchievementEventHandler(PlayerAchievement achievement);

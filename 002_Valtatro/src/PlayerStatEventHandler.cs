@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>
+/// event handler for stats
+/// </summary>
+public delegate void PlayerStatEventHandler(PlayerStat stat);

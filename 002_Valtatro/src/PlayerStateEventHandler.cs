@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>
+/// delegate for player state events
+/// </summary>
+public delegate void PlayerStateEventHandler(PlayerState state);
