@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Text;
 using System.Collections.Generic;
 
-public delegate void AccountEventHandler(Account account);
 
 /// <summary>
 /// Player totals persisted as JSON under SaveKey. Every public mutator except AddLocalNotification

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-public delegate void CoinMagnetEventHandler(CoinMagnetState sender);
 
 /// <summary>
 /// Tracks whether the coin magnet is running and whether a new one may spawn, with spacing measured

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using LitJson;
 
-public delegate void ConfigEventHandler();
 
 /// <summary>
 /// Persistent singleton that applies the locally saved config at once and then replaces it with the

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 
-public delegate void GameStateEventHandler(GameState state);
 
 /// <summary>
 /// Holds one play session: start, pause, continue, game over and reset, plus the eased time scale.

@@ -2,7 +2,6 @@ using System.Linq;
 
 using UnityEngine;
 
-using P31;
 using Intro;
 
 public class IntroModel : MonoBehaviour, IIntroModel

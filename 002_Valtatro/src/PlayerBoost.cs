@@ -1,6 +1,5 @@
 using UnityEngine;
 
-public delegate void PlayerBoostEventHandler(PlayerBoost sender);
 
 /// <summary>
 /// Boost timing uses Time.fixedTime, so expiry advances only with physics steps; Update must be

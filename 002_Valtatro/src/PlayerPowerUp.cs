@@ -1,7 +1,6 @@
 using UnityEngine;
 using LitJson;
 
-public delegate void PlayerPowerUpEventHandler(PlayerPowerUp sender);
 
 /// <summary>
 /// The player's saved upgrade level for one power-up, found by PowerUpId.

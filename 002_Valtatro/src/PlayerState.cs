@@ -1,6 +1,5 @@
 using UnityEngine;
 
-public delegate void PlayerStateEventHandler(PlayerState state);
 
 public class PlayerState : MonoBehaviour
 {

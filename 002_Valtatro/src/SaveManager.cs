@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using VoxelBusters.Utility;
 
 public class SaveManager : Singleton<SaveManager>
 {

@@ -77,7 +77,7 @@ public static class StringCipher
                 // With PKCS7 the plaintext is always shorter than the ciphertext, so this buffer
                 // is big enough.
                 byte[] plainTextBytes = new byte[cipherTextBytes.Length];
-                int decryptedByteCount = cryptoStream.Read(plainTextBytes, 0, plainTextBytes.Length);
+                int decryptedByteCount = cryptoStream.ReadAtLeast(plainTextBytes, plainTextBytes.Length, false);
                 memoryStream.Close();
                 cryptoStream.Close();
                 // Only the bytes actually read are decoded, so the unused tail of the buffer is

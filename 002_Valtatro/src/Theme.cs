@@ -49,7 +49,7 @@ public class Theme : MonoBehaviour
     /// </summary>
     public LayoutData GetLayout()
     {
-        if (Mode != ThemeManager.ThemeMode.Normal)
+        if (Mode != ThemeManager.ThemeMode.Game)
             return GetTestLayout();
         else if (start && startLayout != null)
             return GetStartLayout();

@@ -1,5 +1,4 @@
 using System.Linq;
-using P31;
 using EZData;
 using UnityEngine;
 

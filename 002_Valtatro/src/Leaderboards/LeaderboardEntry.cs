@@ -68,7 +68,7 @@ namespace Leaderboards
 		{
 			PassFriendEvent passFriendEvent = new PassFriendEvent();
 			passFriendEvent.FriendHighScore = Score;
-			Singleton<AnalyticsManager>.Instance.LogEvent(passFriendEvent);
+			Singleton<AnalyticsManager>.Instance.LogEvent(passFriendEvent, false);
 		}
 	}
 }

@@ -117,6 +117,11 @@ namespace Valtatro.Dalsarex.GUI.BankUI
             return Singleton<ProductManager>.Instance.RestorePurchases();
         }
 
+        public bool HasNonConsumables()
+        {
+            return ViewModel.Context.NonConsumableProducts.Count > 0;
+        }
+
         void UpdateProducts()
         {
             // All three lists are rebuilt from scratch on every products change.

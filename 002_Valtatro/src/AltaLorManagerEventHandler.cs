@@ -1,0 +1,4 @@
+/// <summary>
+/// event handler for AltaLorManager events
+/// </summary>
+public delegate void AltaLorManagerEventHandler();

@@ -1,0 +1,4 @@
+public interface IGUIModel
+{
+	void Back();
+}

@@ -1,0 +1,5 @@
+public interface IIntroModel
+{
+	void LoadGame();
+	void Skip();
+}

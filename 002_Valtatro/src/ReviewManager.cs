@@ -1,0 +1,13 @@
+using UnityEngine;
+
+/// <summary>
+/// The "rate this app" prompt. There is no store review service here, so the request is only
+/// logged.
+/// </summary>
+public class ReviewManager : Singleton<ReviewManager>
+{
+	public void AskForReview(bool force)
+	{
+		Debug.Log("Review requested (force = " + force + ")");
+	}
+}

@@ -1,0 +1,5 @@
+public interface IAccountModel : IGUIModel
+{
+	void ToggleBank();
+	void ToggleLives();
+}

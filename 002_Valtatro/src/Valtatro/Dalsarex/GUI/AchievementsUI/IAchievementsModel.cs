@@ -1,0 +1,6 @@
+public interface IAchievementsModel : IGUIModel
+{
+	void ShowStats();
+	void ShowLeaderboards();
+	void ShowAltaLor();
+}

@@ -1,0 +1,8 @@
+namespace Valtatro.Dalsarex.GUI.GameOverUI
+{
+	public interface IGameOverModel : IGUIModel
+	{
+		void PlayAgain();
+		void Home();
+	}
+}

@@ -1,0 +1,5 @@
+public interface IHudModel : IGUIModel
+{
+	void Pause();
+	void ToggleFluxResistor();
+}

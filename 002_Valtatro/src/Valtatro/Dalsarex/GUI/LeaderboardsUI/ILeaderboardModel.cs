@@ -1,0 +1,4 @@
+public interface ILeaderboardModel
+{
+	void Select();
+}

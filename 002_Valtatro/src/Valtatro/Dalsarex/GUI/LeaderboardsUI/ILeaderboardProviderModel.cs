@@ -1,0 +1,4 @@
+public interface ILeaderboardProviderModel
+{
+	void Connect();
+}

@@ -1,0 +1,7 @@
+public interface IPausedModel : IGUIModel
+{
+	void Resume();
+	void ShowTitle();
+	void ToggleSound();
+	void ToggleMusic();
+}

@@ -1,0 +1,49 @@
+using UnityEngine;
+
+namespace Valtatro.Dalsarex.GUI.TitleUI
+{
+	/// <summary>
+	/// The menu hub: Play makes the rider on the dropship jump, which starts the run; the other
+	/// commands open the menu screens.
+	/// </summary>
+	public class TitleModel : GUIModel, ITitleModel
+	{
+		public TitleViewModel ViewModel { get; set; }
+
+		private void Start()
+		{
+			Singleton<GUIController>.Instance.OnStateChanged += OnGUIStateChanged;
+			ViewModel.UpdateVisibility();
+		}
+
+		public void Play()
+		{
+			Singleton<Dropship>.Instance.Character.Jump();
+		}
+
+		public void ShowCharacters()
+		{
+			Singleton<GUIController>.Instance.SetState(GUIController.GUIState.Characters);
+		}
+
+		public void ShowPowerUps()
+		{
+			Singleton<GUIController>.Instance.SetState(GUIController.GUIState.PowerUps);
+		}
+
+		public void ShowAchievements()
+		{
+			Singleton<GUIController>.Instance.SetState(GUIController.GUIState.Achievements);
+		}
+
+		public void ShowSettings()
+		{
+			Singleton<GUIController>.Instance.SetState(GUIController.GUIState.Settings);
+		}
+
+		private void OnGUIStateChanged(GUIController controller)
+		{
+			ViewModel.UpdateVisibility();
+		}
+	}
+}
