@@ -260,13 +260,12 @@ namespace UnityEngine
 			if (c is MonoBehaviour)
 			{
 				Messages.Send(c, "OnDisable", null, false);
-				if (!c.gameObjectRef.activeInHierarchy || c.destroyed || destroying)
+				if (!c.gameObjectRef.activeInHierarchy)
 					foreach (Coroutine co in coroutines)
 						if (co.owner == (object)c) co.done = true;
 			}
 			else c.EngineDisable();
 		}
-		static bool destroying;
 
 		internal static void StartTimer(Component c) { if (!timers.Contains(c)) timers.Add(c); }
 
@@ -284,9 +283,7 @@ namespace UnityEngine
 		internal static void DestroyComponent(Component c)
 		{
 			if (c.destroyed) return;
-			destroying = true;
-			try { Disable(c); }
-			finally { destroying = false; }
+			Disable(c);
 			if (c is MonoBehaviour && c.awoken) Messages.Send(c, "OnDestroy", null, false);
 			c.destroyed = true;
 			foreach (Coroutine co in coroutines)

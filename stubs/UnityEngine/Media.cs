@@ -30,8 +30,8 @@ namespace UnityEngine
 		public bool loop;
 		public bool playOnAwake = true;
 		public float minDistance = 1f;
-		bool playing;
-		float position, oneShotLeft;
+		[NonSerialized] bool playing;
+		[NonSerialized] float position, oneShotLeft;
 
 		public bool isPlaying { get { return playing || oneShotLeft > 0; } }
 
@@ -180,8 +180,8 @@ namespace UnityEngine
 		public float startLifetime = 5f;
 		public bool enableEmission = true;
 		public float emissionRate = 10f;
-		bool playing;
-		float startTime, aliveUntil;
+		[NonSerialized] bool playing;
+		[NonSerialized] float startTime, aliveUntil;
 
 		public bool isPlaying { get { return playing && (loop || Time.time < startTime + duration); } }
 

@@ -22,7 +22,7 @@ namespace UnityEngine
 			return ReferenceEquals(a, b);
 		}
 		public static bool operator !=(Object a, Object b) { return !(a == b); }
-		public override bool Equals(object o) { return o is Object ? this == (Object)o : o == null && IsNull(this); }
+		public override bool Equals(object o) { return ReferenceEquals(this, o) || (o == null && IsNull(this)); }
 		public override int GetHashCode() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
@@ -117,6 +117,7 @@ namespace UnityEngine
 			{
 				if (c is Transform) continue;
 				Component copy = go.CreateComponent(c.GetType());
+				if (c is Behaviour) ((Behaviour)copy).enabledFlag = ((Behaviour)c).enabledFlag;
 				map[c] = copy;
 				pairs.Add(new KeyValuePair<Component, Component>(c, copy));
 			}
@@ -127,12 +128,13 @@ namespace UnityEngine
 
 		static void CopyFields(object src, object dst, Dictionary<Object, Object> map)
 		{
+			// Engine components copy all their state but the per-instance parts marked NonSerialized.
 			bool engineType = src is Component && src.GetType().Assembly == typeof(Object).Assembly;
 			for (Type type = src.GetType(); type != null && type != typeof(Behaviour) && type != typeof(Component) && type != typeof(object); type = type.BaseType)
 			{
 				foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (!engineType && !Serialized(f)) continue;
+					if (engineType ? f.IsDefined(typeof(NonSerializedAttribute), false) : !Serialized(f)) continue;
 					object value;
 					if (TryCopy(f.GetValue(src), f.FieldType, map, engineType, out value)) f.SetValue(dst, value);
 				}

@@ -54,15 +54,15 @@ namespace UnityEngine
 		public bool isTrigger;
 		internal override bool IsEnabled { get { return enabled; } }
 		// The physics step's view: world box, rigidbody, and the step it was taken in.
-		internal Bounds box;
-		internal Rigidbody body;
-		internal int step;
+		[NonSerialized] internal Bounds box;
+		[NonSerialized] internal Rigidbody body;
+		[NonSerialized] internal int step;
 
 		// The box in local space (before the transform).
 		internal virtual Bounds LocalBox() { return new Bounds(Vector3.zero, Vector3.zero); }
 
-		Bounds cachedLocal, cachedWorld;
-		int cachedVersion = -1;
+		[NonSerialized] Bounds cachedLocal, cachedWorld;
+		[NonSerialized] int cachedVersion = -1;
 
 		// The world box around the transformed local box (kept until the transforms or the shape change).
 		public Bounds bounds

@@ -9,7 +9,7 @@ namespace UnityEngine
 	{
 		public bool enabled = true;
 		Material shared;
-		bool own;
+		[NonSerialized] bool own;
 		internal override bool IsEnabled { get { return enabled; } }
 
 		// Like Unity, `material` makes this renderer its own copy of the shared material on first use.
@@ -147,7 +147,7 @@ namespace UnityEngine
 	public class MeshFilter : Component
 	{
 		Mesh shared;
-		bool own;
+		[NonSerialized] bool own;
 
 		// Like Unity, `mesh` makes this filter its own copy of the shared mesh on first use.
 		public Mesh mesh
