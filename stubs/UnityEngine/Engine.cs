@@ -161,8 +161,9 @@ namespace UnityEngine
 
 		internal static void Broadcast(string message, object arg, bool hasArg)
 		{
-			foreach (Component c in components.ToArray())
-				if (c is MonoBehaviour && c.started && c.enabledCalled && !c.destroyed && Messages.Has(c, message)) Messages.Send(c, message, arg, hasArg);
+			// Behaviours enabled while the message goes round get it from the next frame on.
+			foreach (Component c in components.Where(c => c is MonoBehaviour && c.started && c.enabledCalled && Messages.Has(c, message)).ToArray())
+				if (c.enabledCalled && !c.destroyed) Messages.Send(c, message, arg, hasArg);
 		}
 
 		static void RunStarts()

@@ -13,7 +13,7 @@ namespace Valtatro.Dalsarex.GUI.AchievementsUI
         /// Matches text made only of letters, digits, spaces and _ . , - &amp; '. An empty
         /// description matches too.
         /// </summary>
-        Regex normalRegex = new Regex(@"^[A-Za-z0-9 \_\.\,\-\&\']*$");
+        Regex normalRegex = new Regex(@"^[A-Za-z0-9 _\.\,\-\&\']*$");
 
         public AchievementsViewModel ViewModel { get; set; }
 

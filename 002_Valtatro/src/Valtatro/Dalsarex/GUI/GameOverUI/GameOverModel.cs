@@ -13,7 +13,7 @@ namespace Valtatro.Dalsarex.GUI.GameOverUI
     
 		public GameOverViewModel ViewModel { get; set; }
     
-    private Regex normalRegex = new Regex("^[A-Za-z0-9 \\_\\.\\,\\-\\&\\']*$");
+    private Regex normalRegex = new Regex("^[A-Za-z0-9 _\\.\\,\\-\\&\\']*$");
 
     //--------------------------------------------------------------------------
     

@@ -27,7 +27,7 @@ namespace Valtatro.Dalsarex.GUI.LeaderboardsUI
 		/// <summary>
 		/// Marks names made only of ASCII letters, digits, space and _ . , - &amp; '.
 		/// </summary>
-		Regex normalRegex = new Regex(@"^[A-Za-z0-9 \_\.\,\-\&\']*$");
+		Regex normalRegex = new Regex(@"^[A-Za-z0-9 _\.\,\-\&\']*$");
 		/// <summary>
 		/// Removes left-to-right marks, curly double quotes and LTR embedding controls from names.
 		/// </summary>
