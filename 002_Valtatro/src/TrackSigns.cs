@@ -26,7 +26,7 @@ public abstract class TrackSigns : MonoBehaviour
 		if (!Singleton<GameManager>.Instance.Game.Active)
 			return;
 
-		foreach (TrackSign sign in signs)
+		foreach (TrackSign sign in signs.ToArray())
 		{
 			if (!IsSignVisible(sign.TrackPosition))
 				Despawn(sign);
@@ -58,11 +58,12 @@ public abstract class TrackSigns : MonoBehaviour
     protected void Despawn(TrackSign sign)
     {
 		Singleton<ObjectPool>.Instance.ReturnObject(sign.gameObject, false);
+		signs.Remove(sign);
     }
 
 	protected virtual void GameReset()
     {
-        foreach (TrackSign sign in signs)
+        foreach (TrackSign sign in signs.ToArray())
             Despawn(sign);
     }
 

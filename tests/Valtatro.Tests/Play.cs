@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -24,7 +25,22 @@ namespace Valtatro.Tests
 		/// </summary>
 		protected void Start()
 		{
+			ClearStatics();
 			Host.Program.Start(Data);
+		}
+
+		/// <summary>
+		/// A new process starts with these statics unset; the tests share one process.
+		/// </summary>
+		static void ClearStatics()
+		{
+			foreach (var (type, name) in new[] { (typeof(PowerUpPickup), "PropMap"), (typeof(BoostPickup), "lastActiveTime"), (typeof(CoinPickup), "soundStartedTime"), (typeof(Lightmap), "nextOffset"), (typeof(DialogManager), "ButtonClicked"), (typeof(DialogManager), "Cancelled") })
+			{
+				FieldInfo field = type.GetField(name, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public);
+				field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+			}
+			Store.Reset();
+			FlurryAndroid.Events.Clear();
 		}
 
 		/// <summary>

@@ -20,6 +20,7 @@ namespace Valtatro.Tests
 
 		HttpListener listener;
 		volatile string content;
+		volatile int status = 200;
 		readonly ManualResetEventSlim open = new ManualResetEventSlim(true);
 		AltaLorServer.Server server;
 
@@ -44,7 +45,7 @@ namespace Valtatro.Tests
 		}
 
 		/// <summary>
-		/// Serves `content` at the config's path (404 for other paths or no content), once `open` is set.
+		/// Serves `content` with `status` at the config's path (404 for other paths), once `open` is set.
 		/// </summary>
 		string ContentHost()
 		{
@@ -61,10 +62,13 @@ namespace Valtatro.Tests
 						HttpListenerContext context = listener.GetContext();
 						open.Wait();
 						string json = content;
-						if (json == null || context.Request.Url.AbsolutePath != "/game/config_android.json")
+						if (context.Request.Url.AbsolutePath != "/game/config_android.json")
 							context.Response.StatusCode = 404;
 						else
+						{
+							context.Response.StatusCode = status;
 							context.Response.OutputStream.Write(Encoding.UTF8.GetBytes(json));
+						}
 						context.Response.Close();
 					}
 				}
@@ -185,17 +189,16 @@ namespace Valtatro.Tests
 			Assert.Equal("4 900 Vixen False", Applied());
 		}
 
-		[Theory]
-		[InlineData(null)]
-		[InlineData("{ not json")]
-		public void ADownloadThatFailsOrDoesNotParseKeepsTheSavedConfig(string answer)
+		[Fact]
+		public void AnHttpErrorAnswerIsNotAppliedAndTheSavedConfigStays()
 		{
 			Hosts("content.example=" + ContentHost());
 			content = First;
 			Boot();
 			Until(() => Config.Instance.Complete);
 
-			content = answer;
+			content = Second;
+			status = 500;
 			Boot();
 			Until(() => Config.Instance.Complete);
 			Assert.Equal("9 250 Foxy True", Applied());

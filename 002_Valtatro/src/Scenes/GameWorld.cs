@@ -112,6 +112,8 @@ public static partial class Scenes
 		World.Achievement("city1", "City Rider", "Ride into the city", 1, a);
 		Achievement smash10 = World.Achievement("smash10", "Wrecking Ball", "Smash 10 obstacles", 10, a);
 		Achievement jumpOver10 = World.Achievement("jumpOver10", "Hurdler", "Jump over 10 obstacles", 10, a);
+		smash10.SaveProgress = true;
+		jumpOver10.SaveProgress = true;
 		World.Group("coins", "Coin Collector", "Collect {0} coins", 100, 1000, a).Coins = 250;
 		World.Group("rubies", "Ruby Hunter", "Collect {0} rubies", 5, 25, a).Lives = 3;
 		World.Group("distance", "Long Hauler", "Ride {0} meters", 1000, 5000, a).Coins = 500;
@@ -287,7 +289,9 @@ public static partial class Scenes
 		GameObject cameraObject = Object("CameraController");
 		cameraObject.tag = "MainCamera";
 		cameraObject.AddComponent<Camera>();
-		cameraObject.AddComponent<CameraFollowTrack>();
+		CameraFollowTrack followTrack = cameraObject.AddComponent<CameraFollowTrack>();
+		followTrack.RotateSpeed = 0.2f;
+		followTrack.TrackTargetStart = new Vector3(0, 0, 30);
 		cameraObject.AddComponent<CameraFollowPlayer>();
 		cameraObject.AddComponent<CameraFixedPosition>().TargetHeight = 2.0f;
 		cameraObject.AddComponent<CameraTransition>();

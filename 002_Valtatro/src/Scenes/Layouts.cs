@@ -157,10 +157,9 @@ public static partial class Scenes
 
 	static Prop PropAt(Layout layout, string propName, float x, float z)
 	{
-		foreach (Prop prop in layout.transform.parent.GetComponent<LayoutManager>().PropManager.Props)
-			if (prop.name == propName)
-				return Instance(prop.gameObject, layout.transform.Find("Props"), new Vector3(x, 0, z)).GetComponent<Prop>();
-		throw new System.ArgumentException(propName);
+		Prop[] props = layout.transform.parent.GetComponent<LayoutManager>().PropManager.Props;
+		Prop prefab = System.Array.Find(props, prop => prop.name == propName);
+		return Instance(prefab.gameObject, layout.transform.Find("Props"), new Vector3(x, 0, z)).GetComponent<Prop>();
 	}
 
 	static void Row(Layout layout, string propName, float x, float fromZ, float toZ, float step)

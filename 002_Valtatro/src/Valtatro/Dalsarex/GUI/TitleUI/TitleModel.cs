@@ -3,8 +3,8 @@ using UnityEngine;
 namespace Valtatro.Dalsarex.GUI.TitleUI
 {
 	/// <summary>
-	/// The menu hub: Play makes the rider on the dropship jump, which starts the run; the other
-	/// commands open the menu screens.
+	/// The menu hub: Play makes the rider on the dropship jump, which starts the run unless the
+	/// play limit is cooling down; the other commands open the menu screens.
 	/// </summary>
 	public class TitleModel : GUIModel, ITitleModel
 	{
@@ -18,6 +18,10 @@ namespace Valtatro.Dalsarex.GUI.TitleUI
 
 		public void Play()
 		{
+			// The play limit holds here as on the game-over screen: while the board charges (the
+			// dropship shows it), there is no run.
+			if (Singleton<GameManager>.Instance.Game.CoolingDown)
+				return;
 			Singleton<Dropship>.Instance.Character.Jump();
 		}
 
