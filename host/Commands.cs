@@ -108,6 +108,11 @@ namespace Host
 						Write(text, (Context)list.GetType().GetMethod("GetItem").Invoke(list, new object[] { i }), indent + "    ");
 					}
 				}
+				else if (value is Context)
+				{
+					text.WriteLine(indent + p.Name + ":");
+					Write(text, (Context)value, indent + "  ");
+				}
 				else if (value is Property && p.Name.EndsWith("Property"))
 					text.WriteLine(indent + p.Name.Substring(0, p.Name.Length - "Property".Length) + " = " + Show(value.GetType().GetMethod("GetValue").Invoke(value, null)));
 			}
@@ -131,13 +136,30 @@ namespace Host
 		}
 
 		/// <summary>
-		/// Presses the button bound to a command of a visible view, as NData's command binding does.
+		/// The value at a dotted path of properties (such as "Provider.Global") under a context.
+		/// </summary>
+		static object Find(Context context, string path)
+		{
+			object value = context;
+			foreach (string name in path.Split('.'))
+			{
+				PropertyInfo p = value == null ? null : value.GetType().GetProperty(name);
+				value = p == null ? null : p.GetValue(value);
+			}
+			return value;
+		}
+
+		/// <summary>
+		/// Presses the button bound to a command of a visible view (NAME, or a path such as
+		/// Provider.Connect into a nested context), as NData's command binding does.
 		/// </summary>
 		public static string Click(string name)
 		{
-			foreach (Context context in Views())
+			int dot = name.LastIndexOf('.');
+			foreach (Context view in Views())
 			{
-				MethodInfo command = CommandsOf(context).FirstOrDefault(m => m.Name == name);
+				Context context = dot < 0 ? view : Find(view, name.Substring(0, dot)) as Context;
+				MethodInfo command = context == null ? null : CommandsOf(context).FirstOrDefault(m => m.Name == name.Substring(dot + 1));
 				if (command != null)
 					return Invoke(context, command);
 			}
@@ -151,10 +173,9 @@ namespace Host
 		{
 			foreach (Context context in Views())
 			{
-				PropertyInfo p = context.GetType().GetProperty(list);
-				if (p == null || !(p.GetValue(context) is Collection))
+				object items = Find(context, list);
+				if (!(items is Collection))
 					continue;
-				object items = p.GetValue(context);
 				Context item = (Context)items.GetType().GetMethod("GetItem").Invoke(items, new object[] { row });
 				MethodInfo command = item == null ? null : CommandsOf(item).FirstOrDefault(m => m.Name == name);
 				if (command != null)

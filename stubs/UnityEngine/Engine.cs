@@ -86,6 +86,19 @@ namespace UnityEngine
 			Sweep();
 			foreach (Component c in components.Where(c => !c.awoken).OrderBy(c => c.seq).ToArray())
 				if (!c.awoken && !c.destroyed && !c.gameObjectRef.prefab && c.gameObjectRef.activeInHierarchy) Wake(c);
+			// A level that the new scene's Awake asks for is there before the scene's first Start.
+			LoadQueued();
+		}
+
+		static void LoadQueued()
+		{
+			AsyncOperation[] loads = loadQueue.ToArray();
+			loadQueue.Clear();
+			foreach (AsyncOperation l in loads)
+			{
+				Load(l.scene, l.additive);
+				l.Finish();
+			}
 		}
 
 		public static GameObject MakePrefab(string name)
@@ -136,13 +149,7 @@ namespace UnityEngine
 					else DestroyComponent((Component)o);
 				}
 			}
-			AsyncOperation[] loads = loadQueue.ToArray();
-			loadQueue.Clear();
-			foreach (AsyncOperation l in loads)
-			{
-				Load(l.scene, l.additive);
-				l.Finish();
-			}
+			LoadQueued();
 			Input.EndFrame();
 			Sweep();
 		}

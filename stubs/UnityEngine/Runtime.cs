@@ -129,7 +129,7 @@ namespace UnityEngine
 		public static bool autorotateToPortrait, autorotateToPortraitUpsideDown;
 	}
 
-	public enum RuntimePlatform { IPhonePlayer, Android }
+	public enum RuntimePlatform { IPhonePlayer, Android, WindowsEditor }
 
 	public enum SystemLanguage { English, Portuguese }
 

@@ -66,6 +66,7 @@ namespace Valtatro.Tests
 			Engine.Pause(true);
 			Engine.Pause(true);
 			Engine.Pause(false);
+			Engine.Pause(false);
 			Application.Quit();
 			Assert.Equal(new[] { "onStartSession", "onEndSession", "onStartSession", "onEndSession" },
 				FlurryAndroid.Events.Select(e => e.Method));
@@ -137,11 +138,11 @@ namespace Valtatro.Tests
 			{
 				// model, graphics chip, expected match
 				new[] { "Samsung GT-I9000", "", "Samsung GT-I9000(rating = 15, quality = VeryLow)" },
-				new[] { "Samsung GT-I9100P", "", "Samsung GT-I9100(rating = 35, quality = Low)" },
+				new[] { "Samsung Galaxy S II Plus International GT-I9100P", "", "Samsung GT-I9100(rating = 35, quality = Low)" },
 				new[] { "HTC One X+", "", "HTC One X(rating = 50, quality = Medium)" },
-				new[] { "Samsung GT-I9505", "", "Samsung GT-I9505(rating = 70, quality = High)" },
 				new[] { "LGE Nexus 5", "", "LGE Nexus 5(rating = 80, quality = VeryHigh)" },
 				new[] { "Acme Phone 7", "Mali-400", "Acme Phone 7(rating = 40, quality = Medium)" },
+				new[] { "Acme Phone 7", "Adreno 320", "Acme Phone 7(rating = 60, quality = High)" },
 				new[] { "Acme Phone 7", "Quantum Render Engine XYZ-9000 Ultra Pro", null },
 				new[] { "Acme Phone 7", "", null }
 			};

@@ -30,6 +30,55 @@ namespace Valtatro.Tests
 		}
 
 		/// <summary>
+		/// Loads the Game scene straight away (a returning player who has turned the intro off),
+		/// by default past the first play and the tutorial, and runs frames until the title shows.
+		/// </summary>
+		protected void StartGame(bool firstPlay = false, System.Action built = null)
+		{
+			Load("Game");
+			if (built != null)
+				built();
+			if (!firstPlay)
+			{
+				SettingsManager.Instance.Settings.TutorialActive = false;
+				AccountManager.Instance.Account.ClearFTU();
+			}
+			Until(() => GUIController.Instance.CurrentState == GUIController.GUIState.Title, 2);
+		}
+
+		/// <summary>
+		/// Builds a scene in a fresh program without running a frame.
+		/// </summary>
+		protected void Load(string scene)
+		{
+			ClearStatics();
+			Scenes.Register();
+			Engine.Reset(Data, Path.Combine(AppContext.BaseDirectory, "Resources"));
+			Engine.LoadScene(scene);
+		}
+
+		/// <summary>
+		/// Runs frames until the condition holds, failing after the given seconds.
+		/// </summary>
+		protected static void Until(Func<bool> condition, float seconds)
+		{
+			for (float t = 0; !condition(); t += Engine.Step)
+			{
+				Assert.True(t < seconds, "timed out");
+				Engine.Frame();
+			}
+		}
+
+		/// <summary>
+		/// Presses Play on the title and runs until the run has started.
+		/// </summary>
+		protected void StartRun()
+		{
+			Do("click Play");
+			Until(() => GameManager.Instance.Game.Started, 5);
+		}
+
+		/// <summary>
 		/// A new process starts with these statics unset; the tests share one process.
 		/// </summary>
 		static void ClearStatics()

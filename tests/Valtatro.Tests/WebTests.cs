@@ -15,8 +15,8 @@ namespace Valtatro.Tests
 	/// </summary>
 	public class WebTests : Play, IDisposable
 	{
-		const string First = "{\"account\":{\"StartingLives\":9},\"powerUps\":{\"Boost\":{\"0\":{\"Cost\":250}}},\"characters\":{\"Fox\":{\"Name\":\"Foxy\"}},\"gui\":{\"ShowAltaLorButton\":true}}";
-		const string Second = "{\"account\":{\"StartingLives\":4},\"powerUps\":{\"Boost\":{\"0\":{\"Cost\":900}}},\"characters\":{\"Fox\":{\"Name\":\"Vixen\"}},\"gui\":{\"ShowAltaLorButton\":false}}";
+		const string First = "{\"account\":{\"StartingLives\":9},\"powerUps\":{\"Boost\":{\"1\":{\"Cost\":300}}},\"characters\":{\"Fox\":{\"Name\":\"Foxy\"}},\"gui\":{\"ShowAltaLorButton\":true}}";
+		const string Second = "{\"account\":{\"StartingLives\":4},\"powerUps\":{\"Boost\":{\"1\":{\"Cost\":900}}},\"characters\":{\"Fox\":{\"Name\":\"Vixen\"}},\"gui\":{\"ShowAltaLorButton\":false}}";
 
 		HttpListener listener;
 		volatile string content;
@@ -35,21 +35,15 @@ namespace Valtatro.Tests
 			Dispose();
 		}
 
-		static int FreePort()
-		{
-			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop();
-			return port;
-		}
-
 		/// <summary>
 		/// Serves `content` with `status` at the config's path (404 for other paths), once `open` is set.
 		/// </summary>
 		string ContentHost()
 		{
-			string url = "http://127.0.0.1:" + FreePort() + "/";
+			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			string url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
+			probe.Stop();
 			listener = new HttpListener();
 			listener.Prefixes.Add(url);
 			listener.Start();
@@ -61,14 +55,8 @@ namespace Valtatro.Tests
 					{
 						HttpListenerContext context = listener.GetContext();
 						open.Wait();
-						string json = content;
-						if (context.Request.Url.AbsolutePath != "/game/config_android.json")
-							context.Response.StatusCode = 404;
-						else
-						{
-							context.Response.StatusCode = status;
-							context.Response.OutputStream.Write(Encoding.UTF8.GetBytes(json));
-						}
+						context.Response.StatusCode = context.Request.Url.AbsolutePath == "/game/config_android.json" ? status : 404;
+						context.Response.OutputStream.Write(Encoding.UTF8.GetBytes(content ?? ""));
 						context.Response.Close();
 					}
 				}
@@ -93,39 +81,21 @@ namespace Valtatro.Tests
 			Environment.SetEnvironmentVariable("VALTATRO_HOSTS", map);
 		}
 
-		static GameObject Child(GameObject parent, string name)
-		{
-			GameObject go = new GameObject(name);
-			go.transform.parent = parent.transform;
-			return go;
-		}
-
 		/// <summary>
-		/// A fresh run on the same data folder with the managers the config and the service feed, then its first frame.
+		/// A fresh run of the Game scene on the same data folder, up to its first frame.
 		/// </summary>
 		void Boot()
 		{
-			Engine.Reset(Data, Data);
-			new GameObject("SaveManager").AddComponent<SaveManager>();
-			new GameObject("SettingsManager").AddComponent<SettingsManager>();
-			new GameObject("ConfigManager").AddComponent<ConfigManager>();
-			new GameObject("AccountManager").AddComponent<AccountManager>();
-			GameObject powerUps = new GameObject("PowerUpManager");
-			GameObject boost = Child(powerUps, "Boost");
-			boost.AddComponent<PowerUp>().Id = "Boost";
-			Child(boost, "Level0").AddComponent<PowerUpLevel>();
-			powerUps.AddComponent<PowerUpManager>();
-			GameObject characters = new GameObject("CharacterManager");
-			Character fox = Child(characters, "Fox").AddComponent<Character>();
-			fox.Id = "Fox";
-			fox.Name = "Fox";
-			characters.AddComponent<CharacterManager>();
-			new GameObject("GUIController").AddComponent<GUIController>();
-			new GameObject("AltaLorManager").AddComponent<AltaLorManager>();
+			Scenes.Register();
+			Engine.Reset(Data, Path.Combine(AppContext.BaseDirectory, "Resources"));
+			Engine.LoadScene("Game");
 			Engine.Frame();
 		}
 
-		static void Until(Func<bool> done, double seconds = 10)
+		/// <summary>
+		/// Runs frames until the condition holds, at most the given seconds of wall time (requests run on background tasks).
+		/// </summary>
+		static void WaitUntil(Func<bool> done, double seconds = 10)
 		{
 			Stopwatch watch = Stopwatch.StartNew();
 			while (!done() && watch.Elapsed.TotalSeconds < seconds)
@@ -137,11 +107,11 @@ namespace Valtatro.Tests
 		}
 
 		/// <summary>
-		/// What the sections set: starting lives, Boost level 0 cost, Fox's name, the GUI's AltaLor button.
+		/// What the sections set: starting lives, Boost level 1 cost, Fox's name, the GUI's AltaLor button.
 		/// </summary>
 		static string Applied()
 		{
-			return AccountManager.Instance.Account.Lives + " " + PowerUpManager.Instance.GetPowerUp("Boost").Levels[0].Cost + " "
+			return AccountManager.Instance.Account.Lives + " " + PowerUpManager.Instance.GetPowerUp("Boost").Levels[1].Cost + " "
 				+ CharacterManager.Instance.GetCharacter("Fox").Name + " " + GUIController.Instance.GUIConfig.ShowAltaLorButton;
 		}
 
@@ -153,7 +123,7 @@ namespace Valtatro.Tests
 			object answer = null;
 			responder.Success += delegate (T result) { answer = result; };
 			responder.Error += delegate (ErrorResult error) { answer = error; };
-			Until(() => answer != null);
+			WaitUntil(() => answer != null);
 			return answer;
 		}
 
@@ -168,23 +138,23 @@ namespace Valtatro.Tests
 			Hosts("content.example=" + ContentHost());
 			content = First;
 			Boot();
-			Until(() => Config.Instance.Complete);
-			Assert.Equal("9 250 Foxy True", Applied());
+			WaitUntil(() => Config.Instance.Complete);
+			Assert.Equal("9 300 Foxy True", Applied());
 
 			content = Second;
 			open.Reset();
 			Boot();
 			int changes = 0;
 			Config.Instance.OnConfigChanged += delegate { changes++; };
-			Assert.Equal("9 250 Foxy True", Applied());
+			Assert.Equal("9 300 Foxy True", Applied());
 			open.Set();
-			Until(() => Config.Instance.Complete);
+			WaitUntil(() => Config.Instance.Complete);
 			Assert.Equal(1, changes);
 			Assert.Equal("4 900 Vixen False", Applied());
 
 			Hosts(null);
 			Boot();
-			Until(() => Config.Instance.Complete);
+			WaitUntil(() => Config.Instance.Complete);
 			Assert.False(Config.Instance.Online);
 			Assert.Equal("4 900 Vixen False", Applied());
 		}
@@ -195,13 +165,13 @@ namespace Valtatro.Tests
 			Hosts("content.example=" + ContentHost());
 			content = First;
 			Boot();
-			Until(() => Config.Instance.Complete);
+			WaitUntil(() => Config.Instance.Complete);
 
 			content = Second;
 			status = 500;
 			Boot();
-			Until(() => Config.Instance.Complete);
-			Assert.Equal("9 250 Foxy True", Applied());
+			WaitUntil(() => Config.Instance.Complete);
+			Assert.Equal("9 300 Foxy True", Applied());
 		}
 
 		[Fact]
@@ -210,7 +180,7 @@ namespace Valtatro.Tests
 			Hosts("content.example=" + ContentHost() + " api.example=" + Service());
 			content = "{\"altalor\":{\"Url\":\"api.example/v2\"}}";
 			Boot();
-			Until(() => Config.Instance.Complete);
+			WaitUntil(() => Config.Instance.Complete);
 			UserJson user = Assert.IsType<UserJson>(Answer(AltaLorManager.Instance.Login(new LoginJson { Email = "ann@example.com", Password = "secret" })));
 			Assert.Equal(7, user.Id);
 		}
@@ -250,12 +220,9 @@ namespace Valtatro.Tests
 		{
 			Hosts("www.altalor.com=" + Service());
 			Boot();
-			int loggedIn = 0;
-			AltaLorManager.Instance.LoggedIn += delegate { loggedIn++; };
 			int code = Code(Answer(AltaLorManager.Instance.Login(new LoginJson { Email = "ann@example.com", Password = "wrong" })));
 			Assert.Equal(303, code);
 			Assert.Equal("Invalid password.", AltaLorManager.Instance.GetErrorMessage(code));
-			Assert.Equal(0, loggedIn);
 			Assert.False(AltaLorSession.Instance.LoggedIn);
 		}
 

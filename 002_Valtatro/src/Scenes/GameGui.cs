@@ -83,6 +83,24 @@ public static partial class Scenes
 		}
 		hud.Model = hud.gameObject.AddComponent<GameModel>();
 
+		// The arrow on the bottom edge that points at a chasing cop. Its clip (AttackAlpha and
+		// scale in the original) plays while the cop is about to attack; the distances keep
+		// their code defaults.
+		GameObject copArrow = Object("CopIndicator", hudView);
+		GameObject arrow = Object("Indicator", copArrow.transform);
+		arrow.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Particles/Additive"));
+		AnimationClip attack = new AnimationClip();
+		attack.length = 0.5f;
+		copArrow.AddComponent<Animation>().AddClip(attack, "CopIndicatorAttack");
+		CopIndicator copIndicator = copArrow.AddComponent<CopIndicator>();
+		copIndicator.Indicator = arrow;
+		copIndicator.Margin = new Vector2(64.0f, 64.0f);
+		copIndicator.Colors = new Gradient();
+		copIndicator.Colors.SetKeys(
+			new GradientColorKey[] { new GradientColorKey(new Color(1, 0, 0), 0), new GradientColorKey(new Color(0, 0, 1), 1) },
+			new GradientAlphaKey[] { new GradientAlphaKey(1, 0), new GradientAlphaKey(1, 1) });
+		copIndicator.uiRoot = gui.GetComponent<UIRoot>();
+
 		BankViewModel bank = GuiScreen<BankViewModel>("Bank", parent);
 		bank.Model = bank.gameObject.AddComponent<BankModel>();
 

@@ -128,8 +128,12 @@ namespace HTTP
 			string mapped = UnityEngine.HostMap.Resolve(uri);
 			if (mapped == null)
 			{
-				exception = new WebException("No network: cannot reach " + uri, WebExceptionStatus.NameResolutionFailure);
-				done = true;
+				// Like a device without network, the request fails a moment later, not inside Send.
+				Task.Delay(10).ContinueWith(t =>
+				{
+					exception = new WebException("No network: cannot reach " + uri, WebExceptionStatus.NameResolutionFailure);
+					done = true;
+				});
 				return;
 			}
 			HttpRequestMessage message = new HttpRequestMessage(new HttpMethod(method), mapped);

@@ -34,6 +34,7 @@ namespace Valtatro.Dalsarex.GUI.GameOverUI
     {
       if (Singleton<GameManager>.Instance.Game.ShowStorePrompt)
       {
+        Singleton<AccountManager>.Instance.Account.ScheduleStorePrompt();
         ShowTitle();
         return;
       }
