@@ -86,9 +86,7 @@ namespace Valtatro.Tests
 		/// </summary>
 		void Boot()
 		{
-			Scenes.Register();
-			Engine.Reset(Data, Path.Combine(AppContext.BaseDirectory, "Resources"));
-			Engine.LoadScene("Game");
+			Load("Game");
 			Engine.Frame();
 		}
 
@@ -239,19 +237,7 @@ namespace Valtatro.Tests
 		{
 			Hosts(null);
 			Boot();
-			StringWriter log = new StringWriter();
-			TextWriter console = Console.Out;
-			Console.SetOut(log);
-			try
-			{
-				// Offline the error comes back inside the call, before a caller could subscribe; the log shows it.
-				AltaLorManager.Instance.Login(new LoginJson { Email = "ann@example.com", Password = "secret" });
-			}
-			finally
-			{
-				Console.SetOut(console);
-			}
-			Assert.Contains("Service Error. Code: 4 Message:Network communication error", log.ToString());
+			Assert.Equal(4, Code(Answer(AltaLorManager.Instance.Login(new LoginJson { Email = "ann@example.com", Password = "secret" }))));
 			Assert.Equal("Service is taking too long to respond. You might be offline.", AltaLorManager.Instance.GetErrorMessage(4));
 		}
 	}

@@ -48,7 +48,7 @@ public static partial class Scenes
 		Object("MaterialPool").AddComponent<MaterialPool>().TransitionMaterialTemplate = World.Material("Transition");
 
 		Object("ReviewManager").AddComponent<ReviewManager>();
-		Object("GameManager").AddComponent<GameManager>();
+		Object("GameManager").AddComponent<GameManager>().SessionPlayLimit = 3;
 		Object("ScreenManager").AddComponent<ScreenManager>();
 		Object("FramerateTracker").AddComponent<FramerateTracker>();
 		Object("PrewarmShaders").AddComponent<PrewarmShaders>();
