@@ -262,7 +262,7 @@ public class PlayerController : TrackObject {
         // Coins are taken only when the player has coins and neither CopProof nor an active shield
         // protects them. The stat counts every hit either way.
         if (!CopProof && !player.Shield.Active && player.HasCoins) {
-            DropCoins(stealCoins);
+            DropCoins(Mathf.Min(stealCoins, player.Coins));
         }
         return;
     }

@@ -222,6 +222,20 @@ namespace Valtatro.Tests
 			Assert.False(Rider.Dead);
 		}
 
+		[Fact]
+		public void ACopTakesNoMoreCoinsThanTheRiderHoldsSoNoneLeaveTheBank()
+		{
+			StartGame();
+			AccountManager.Instance.Account.AddCoins(100);
+			StartRun();
+			Rider.AddCoins(2);
+			Rider.Controller.CopHit(5);
+			Assert.Equal(0, Rider.Coins);
+			Crash();
+			Do("click EndGame");
+			Assert.Equal(100, AccountManager.Instance.Account.Coins);
+		}
+
 		// 3.19 (the tutorial trigger: TheTutorialRunsOnAFirstPlayAndTurnsItselfOff)
 		[Fact]
 		public void ThemeAndBonusTriggersFire()
