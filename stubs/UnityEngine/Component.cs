@@ -79,6 +79,11 @@ namespace UnityEngine
 			Engine.invokes.Add(new Engine.Invocation { target = this, method = methodName, due = Time.time + time, frame = Time.frameCount });
 		}
 
+		public bool IsInvoking(string methodName)
+		{
+			return Engine.invokes.Exists(i => i.target == (object)this && i.method == methodName);
+		}
+
 		public void CancelInvoke()
 		{
 			Engine.invokes.RemoveAll(i => i.target == (object)this);

@@ -65,6 +65,22 @@ namespace Valtatro.Tests
 			Assert.Null(Shown<AccountUI.Root>());
 		}
 
+		// Issue 14: a second Play during the leap, or Play while the first-play leap is due, starts
+		// no second run.
+		[Theory]
+		[InlineData(false)]
+		[InlineData(true)]
+		public void PlayStartsOneRunPerLeap(bool firstPlay)
+		{
+			StartGame(firstPlay);
+			Click("Play");
+			Engine.Wait(0.5f);
+			Click("Play");
+			Until(() => GameManager.Instance.Game.Started, 5);
+			Engine.Wait(3);
+			Assert.Single(FlurryAndroid.Events, e => e.Name == "game_start");
+		}
+
 		[Fact]
 		public void AccountHeaderFollowsTheAccountAndTogglesTheBank()
 		{

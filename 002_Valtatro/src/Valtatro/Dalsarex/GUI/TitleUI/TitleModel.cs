@@ -4,7 +4,8 @@ namespace Valtatro.Dalsarex.GUI.TitleUI
 {
 	/// <summary>
 	/// The menu hub: Play makes the rider on the dropship jump, which starts the run unless the
-	/// play limit is cooling down; the other commands open the menu screens.
+	/// play limit is cooling down or a leap is already under way; the other commands open the menu
+	/// screens.
 	/// </summary>
 	public class TitleModel : GUIModel, ITitleModel
 	{
@@ -22,7 +23,12 @@ namespace Valtatro.Dalsarex.GUI.TitleUI
 			// dropship shows it), there is no run.
 			if (Singleton<GameManager>.Instance.Game.CoolingDown)
 				return;
-			Singleton<Dropship>.Instance.Character.Jump();
+			// One leap gives one run: while a leap is under way or due (the first-play leap), Play
+			// starts nothing more.
+			DropshipCharacterController character = Singleton<Dropship>.Instance.Character;
+			if (character.IsInvoking("Jump") || character.IsInvoking("StartGame"))
+				return;
+			character.Jump();
 		}
 
 		public void ShowCharacters()
