@@ -6,7 +6,7 @@ public class ObjectPool : Singleton<ObjectPool>
 {
 	private Dictionary<string, Stack<GameObject>> objectLists;
 	/// <summary>
-	/// Report and GeneratePreinstantiator read these counts, but this class never writes them.
+	/// The instances the pool has created, per prefab; Report and GeneratePreinstantiator read them.
 	/// </summary>
 	private Dictionary<GameObject, int> instanceCounts;
 
@@ -36,6 +36,7 @@ public class ObjectPool : Singleton<ObjectPool>
 			// them instead of instantiating.
 			objectList.Push(o);
 		}
+		this.AddInstanceCount(type, n);
 	}
 
 	public GameObject GetObject(GameObject type, bool active = true)
@@ -45,6 +46,7 @@ public class ObjectPool : Singleton<ObjectPool>
 		if (objectList.Count <= 0)
 		{
 			GameObject o = (GameObject)Instantiate(type);
+			this.AddInstanceCount(type, 1);
 			// The name must equal the prefab's, as pools are keyed by name and ReturnObject finds
 			// the stack from the instance.
 			o.name = type.name;
@@ -105,6 +107,13 @@ public class ObjectPool : Singleton<ObjectPool>
 		GameObject preinstantiatorO = new GameObject("Preinstantiator");
 		var preinstantiator = (Preinstantiator)preinstantiatorO.AddComponent(typeof(Preinstantiator));
 		preinstantiator.AddInstanceCounts(this.instanceCounts);
+	}
+
+	private void AddInstanceCount(GameObject type, int n)
+	{
+		int count;
+		this.instanceCounts.TryGetValue(type, out count);
+		this.instanceCounts[type] = count + n;
 	}
 
 	private Stack<GameObject> GetObjectList(UnityEngine.Object type)

@@ -32,7 +32,7 @@ public class PhysicsTest : MonoBehaviour
 		// 50 per frame; the tree count must be a multiple of 50.
 		for (int j = i; j < (i + 50); ++j)
 		{
-			trees[j].SetActive((trees[i].activeSelf == false));
+			trees[j].SetActive((trees[j].activeSelf == false));
 			trees[j].rigidbody.position = new Vector3(500f + UnityEngine.Random.value * 100, 0f, UnityEngine.Random.value * 100);
 		}
 

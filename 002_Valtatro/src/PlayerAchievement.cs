@@ -212,6 +212,7 @@ public class PlayerAchievement : System.IComparable<PlayerAchievement> {
 		}
 		Redeemed = true;
 		Singleton<AchievementManager>.Instance.SavePlayerAchievements();
+		SendRedeemAnalyticsEvent();
 	}
 
 	private Notification GetNotification() {

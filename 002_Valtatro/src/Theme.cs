@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Supplies track layouts for one visual theme: the start layout first, then the named
-/// LayoutSequence in order, then random layouts by difficulty. In a non-Normal mode it serves test
+/// LayoutSequence in order, then random layouts by difficulty. In Test mode it serves test
 /// layouts instead.
 /// </summary>
 public class Theme : MonoBehaviour
@@ -44,7 +44,7 @@ public class Theme : MonoBehaviour
     }
 
     /// <summary>
-    /// Order matters: the mode check comes first, so in a non-Normal mode the start and sequence
+    /// Order matters: the mode check comes first, so in Test mode the start and sequence
     /// branches are never reached from here.
     /// </summary>
     public LayoutData GetLayout()

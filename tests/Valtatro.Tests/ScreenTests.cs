@@ -313,6 +313,7 @@ namespace Valtatro.Tests
 			Do("click Achievements " + row + " RedeemReward");
 			Assert.Equal(100, account.Coins);
 			Assert.Equal("complete!", rows.GetItem(row).ProgressDescription);
+			Assert.Equal("bigAir1 100", FlurryAndroid.Events.Where(e => e.Name == "achievement_redeem").Select(e => e.Parameters["achievement_id"] + " " + e.Parameters["reward_coins"]).Single());
 			Do("click Achievements " + row + " RedeemReward");
 			Assert.Equal(100, account.Coins);
 

@@ -119,6 +119,13 @@ namespace Valtatro.Tests
 			Assert.Equal(1, Account.SessionPlays);
 			Assert.Contains("city1", Rows(screen.Achievements).Select(a => a.Id));
 			Assert.Contains("newHighScore", Rows(screen.Achievements).Select(a => a.Id));
+
+			// Coming back to the screen banks nothing more (issue 15).
+			Do("click ToggleBank");
+			Do("click Back");
+			Assert.Equal(GUIController.GUIState.GameOver, State);
+			Assert.Equal(new[] { score, coins }, new[] { Account.HighScore, Account.Coins });
+			Assert.True(screen.NewHighScore);
 		}
 
 		// 3.14

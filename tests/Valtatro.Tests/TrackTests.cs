@@ -240,10 +240,31 @@ namespace Valtatro.Tests
 		public void PoolReportIsLoggedAndAPreinstantiatorIsGenerated()
 		{
 			StartGame();
-			Assert.Equal("\nTotal = 0\n", Logged(ObjectPool.Instance.Report));
+			string report = Logged(ObjectPool.Instance.Report);
+			Assert.Contains("Coin\t", report);
+			int total = int.Parse(report.Substring(report.LastIndexOf('=') + 1));
+			Assert.True(total > 0, report);
 			ObjectPool.Instance.GeneratePreinstantiator();
 			Assert.NotNull(GameObject.Find("Preinstantiator").GetComponent<Preinstantiator>());
 			Assert.Equal("", Logged(Engine.Frame));
+			// The preinstantiator made as many again of each.
+			report = Logged(ObjectPool.Instance.Report);
+			Assert.EndsWith("Total = " + 2 * total + "\n", report);
+		}
+
+		[Fact]
+		public void PhysicsTestFlipsFiftyPropsAFrame()
+		{
+			Engine.RegisterScene("Physics", () =>
+			{
+				GameObject tree = Engine.MakePrefab("Tree");
+				tree.AddComponent<Rigidbody>().isKinematic = true;
+				new GameObject("PhysicsTest").AddComponent<PhysicsTest>().Prop = tree;
+			});
+			Load("Physics");
+			Engine.Frame();
+			// 100x100 props, of which the 300 trees start hidden and the first 50 show.
+			Assert.Equal(10000 - 300 + 50, UnityEngine.Object.FindObjectsOfType(typeof(Rigidbody)).Length);
 		}
 	}
 }

@@ -15,6 +15,9 @@ namespace Valtatro.Dalsarex.GUI.GameOverUI
     
     private Regex normalRegex = new Regex("^[A-Za-z0-9 _\\.\\,\\-\\&\\']*$");
 
+    // Set once a run's values are banked; a new run (the Game state) clears it.
+    private bool valuesSet;
+
     //--------------------------------------------------------------------------
     
     void Start ()
@@ -72,8 +75,14 @@ namespace Valtatro.Dalsarex.GUI.GameOverUI
     {
       ViewModel.UpdateVisibility();
 
-      if (ViewModel.IsCurrent)
+      if (controller.CurrentState == GUIController.GUIState.Game)
       {
+        valuesSet = false;
+      }
+
+      if (ViewModel.IsCurrent && !valuesSet)
+      {
+        valuesSet = true;
         PlayerState player = Singleton<GameManager>.Instance.Player;
         SetValues(player.Score, player.Coins);
       }
