@@ -211,12 +211,20 @@ namespace Valtatro.Tests
 			RideTo(200);
 			Assert.Equal(new[] { "boostPad", "boostRamp" }, actions);
 			Until(() => Clearance > 2, 1);
+			// The ramp's flight earns the first big-air goal (2 s) on landing.
+			Until(() => GameManager.Instance.Game.Achievements.ContainsKey("bigAir1"), 5);
+			Assert.True(Stat("bestAirTime") > AchievementManager.Instance.BigAirTime1);
 		}
 
 		[Fact]
 		public void AShieldAbsorbsTheBarrierAndTheLaserCrashesTheRider()
 		{
 			Ride();
+			// Around the ramp, whose flight would pass over the shield.
+			RideTo(170);
+			Lane(-6);
+			RideTo(205);
+			Lane(0);
 			RideTo(250);
 			Assert.True(Player.Shield.Active);
 			Until(() => actions.Contains("smash"), 5);

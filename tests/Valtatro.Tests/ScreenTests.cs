@@ -141,24 +141,6 @@ namespace Valtatro.Tests
 		}
 
 		[Fact]
-		public void CountdownCountsThreeTwoOneThenResumesTheRun()
-		{
-			StartGame();
-			StartRun();
-			Click("Pause");
-			Click("Resume");
-			CountdownUI.Root countdown = Shown<CountdownUI.Root>();
-			Assert.Equal(3, countdown.Count);
-			Until(() => countdown.Count == 2, 1.1f);
-			Assert.Equal(0.0f, Time.timeScale);
-			Until(() => countdown.Count == 1, 1.1f);
-			Until(() => Now == State.Game, 1.1f);
-			Assert.Equal(1.0f, Time.timeScale);
-			Assert.False(GameManager.Instance.Game.Paused);
-			Assert.Null(Shown<CountdownUI.Root>());
-		}
-
-		[Fact]
 		public void BackKeyMovesEachRunScreenOn()
 		{
 			StartGame();
@@ -204,6 +186,22 @@ namespace Valtatro.Tests
 			Assert.Equal(State.GameOver, Now);
 			Assert.NotNull(Shown<GameOverUI.Root>());
 			Assert.Equal(lives - 1, account.Lives);
+		}
+
+		// Issue 16: each row's clip shows it and ends in its AnimationComplete, which moves the
+		// list on to the next row.
+		[Fact]
+		public void GameOverAchievementRowsAnimateOneAfterAnother()
+		{
+			StartGame();
+			StartRun();
+			foreach (string id in new[] { "bigAir1", "city1", "newHighScore" })
+				AchievementManager.Instance.CompleteAchievement(id);
+			Crash();
+			Click("EndGame");
+			Collection<AchievementsUI.AchievementContext> rows = Shown<GameOverUI.Root>().Achievements;
+			Assert.Equal(3, rows.Count);
+			Until(() => Enumerable.Range(0, 3).All(i => rows.GetItem(i).Visible && rows.GetItem(i).AnimationComplete), 8);
 		}
 
 		[Fact]

@@ -165,9 +165,12 @@ namespace Valtatro.Tests
 			StartGame();
 			StartRun();
 			RideTo(40);
+			AudioLowPassFilter muffle = GameObject.Find("GameMusic").GetComponent<AudioLowPassFilter>();
+			Assert.False(muffle.enabled);
 			Do("click Pause");
 			Assert.Equal(GUIController.GUIState.Paused, State);
 			Assert.Equal(0.0f, Time.timeScale);
+			Assert.True(muffle.enabled);
 			float z = Rider.TrackPosition.z;
 			Engine.Wait(1);
 			Assert.Equal(z, Rider.TrackPosition.z);
@@ -178,7 +181,12 @@ namespace Valtatro.Tests
 			Engine.Wait(1.1f);
 			Assert.Equal(2, View<CountdownScreen>().Count);
 			Assert.Equal(0.0f, Time.timeScale);
-			Until(() => State == GUIController.GUIState.Game, 2.5f);
+			Until(() => View<CountdownScreen>().Count == 1, 1.1f);
+			Until(() => State == GUIController.GUIState.Game, 1.1f);
+			Assert.Equal(1.0f, Time.timeScale);
+			Assert.False(GameManager.Instance.Game.Paused);
+			Assert.False(muffle.enabled);
+			Assert.DoesNotContain(Host.Commands.Views(), v => v is CountdownScreen);
 			Assert.True(GameManager.Instance.Game.Active);
 			Engine.Wait(0.5f);
 			Assert.True(Rider.TrackPosition.z > z + 10);

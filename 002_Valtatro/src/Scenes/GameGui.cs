@@ -35,6 +35,7 @@ public static partial class Scenes
 		// Paused, HUD.
 		GameOverViewModel gameOver = GuiScreen<GameOverViewModel>("GameOver", parent);
 		gameOver.Model = gameOver.gameObject.AddComponent<GameOverModel>();
+		AchievementList(gameOver.View);
 		gameOver.Model.CooldownDialog = DialogPrefab<AlertDialogViewModel, AlertDialogModel>("CooldownDialog",
 			"Board Charging", "Your board is still charging.\nGet the Fusion Pack to play without waiting?", "Yes!", "No");
 		gameOver.Model.Tips = new string[]
@@ -120,6 +121,7 @@ public static partial class Scenes
 
 		AchievementsViewModel achievements = GuiScreen<AchievementsViewModel>("Achievements", parent);
 		achievements.Model = achievements.gameObject.AddComponent<AchievementsModel>();
+		AchievementList(achievements.View);
 
 		// One provider model for the view's one "Provider" context; it takes the platform's
 		// provider id (GooglePlay, GameCenter or Mock) in its Awake.
@@ -164,6 +166,31 @@ public static partial class Scenes
 		T viewModel = screen.AddComponent<T>();
 		viewModel.View = View(name + "View", screen.transform);
 		return viewModel;
+	}
+
+	/// <summary>
+	/// The view's list of achievement rows. A row plays a blank clip while AnimateComplete or
+	/// AnimateProgress is set; the clip shows the row as it starts and ends in AnimationComplete,
+	/// which the event bindings hand to the row's commands.
+	/// </summary>
+	static void AchievementList(NguiRootContext view)
+	{
+		GameObject list = Object("Achievements", view.transform);
+		GameObject row = Engine.MakePrefab("Achievement");
+		foreach (string path in new string[] { "AnimateComplete", "AnimateProgress" })
+		{
+			GameObject animated = Object(path, row.transform);
+			AnimationClip clip = World.Clip(1.0f, "AnimationComplete");
+			clip.AddEvent(new AnimationEvent { functionName = "AnimationProgress", time = 0.0f });
+			AnimationEnabledBinding binding = animated.AddComponent<AnimationEnabledBinding>();
+			binding.Path = path;
+			binding.animation = animated.AddComponent<Animation>();
+			binding.animation.AddClip(clip, path);
+			animated.AddComponent<AnimationProgressEventBinding>().Path = "OnAnimationProgress";
+			animated.AddComponent<AnimationCompleteEventBinding>().Path = "OnAnimationComplete";
+		}
+		list.AddComponent<NguiListItemTemplate>().Template = row;
+		list.AddComponent<NguiItemsSourceBinding>().Path = "Achievements";
 	}
 
 	static GameObject Label(string name, Transform parent)

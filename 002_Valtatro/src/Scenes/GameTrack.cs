@@ -149,7 +149,8 @@ public static partial class Scenes
 		BoostPad pad = PropPrefab<BoostPad, BoostPadTemplate>("BoostPad", IgnoreRaycastLayer, 4, 0, 2, 3);
 		pad.Template.CollisionSound = AudioClip.Create("BoostPadSound", 0.5f);
 
-		// The ramp's trigger is a child collider that reports to the BoostPad on its parent.
+		// The ramp's trigger is a child collider that reports to the BoostPad on its parent. Its
+		// lift gives 3.4 s of air, and jumps chained in the air take it past 4 s (the big-air goals).
 		GameObject rampObject = Engine.MakePrefab("BoostRamp");
 		GameObject rampTrigger = new GameObject("Trigger");
 		rampTrigger.transform.parent = rampObject.transform;
@@ -157,9 +158,9 @@ public static partial class Scenes
 		Box(rampTrigger, 4, 0, 2, 3);
 		rampTrigger.AddComponent<ChildCollider>();
 		BoostPadTemplate rampTemplate = rampObject.AddComponent<BoostPadTemplate>();
-		rampTemplate.Acceleration = new Vector3(0, 150, 40);
+		rampTemplate.Acceleration = new Vector3(0, 200, 40);
 		rampTemplate.MaxSpeedIncrement = 10;
-		rampTemplate.Duration = 0.25f;
+		rampTemplate.Duration = 1.25f;
 		rampTemplate.Tilt = -25;
 		rampTemplate.CollisionSound = pad.Template.CollisionSound;
 		BoostPad ramp = rampObject.AddComponent<BoostPad>();

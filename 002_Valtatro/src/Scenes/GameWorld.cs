@@ -395,6 +395,8 @@ public static partial class Scenes
 			source.clip = AudioClip.Create(name, 120.0f);
 			source.loop = true;
 			source.playOnAwake = false;
+			// Off until Pause muffles the track.
+			track.AddComponent<AudioLowPassFilter>().enabled = false;
 			track.AddComponent<global::Music>().PlayOnAwake = playOnAwake;
 		}
 
