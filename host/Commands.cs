@@ -150,13 +150,22 @@ namespace Host
 		}
 
 		/// <summary>
+		/// The views a press reaches: while a dialog is open it covers the screen, so only its own.
+		/// </summary>
+		static IEnumerable<Context> Pressable()
+		{
+			GameObject dialog = DialogManager.Dialog;
+			return dialog ? dialog.GetComponentsInChildren<NguiRootContext>().Select(v => v.GetContext()).Where(c => c != null) : Views();
+		}
+
+		/// <summary>
 		/// Presses the button bound to a command of a visible view (NAME, or a path such as
 		/// Provider.Connect into a nested context), as NData's command binding does.
 		/// </summary>
 		public static string Click(string name)
 		{
 			int dot = name.LastIndexOf('.');
-			foreach (Context view in Views())
+			foreach (Context view in Pressable())
 			{
 				Context context = dot < 0 ? view : Find(view, name.Substring(0, dot)) as Context;
 				MethodInfo command = context == null ? null : CommandsOf(context).FirstOrDefault(m => m.Name == name.Substring(dot + 1));
@@ -171,7 +180,7 @@ namespace Host
 		/// </summary>
 		public static string Click(string list, int row, string name)
 		{
-			foreach (Context context in Views())
+			foreach (Context context in Pressable())
 			{
 				object items = Find(context, list);
 				if (!(items is Collection))

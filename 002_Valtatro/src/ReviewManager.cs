@@ -1,3 +1,4 @@
+// Stand-in for the store's review prompt (no store review service here): a request is only logged.
 using UnityEngine;
 
 /// <summary>

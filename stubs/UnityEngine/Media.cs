@@ -166,9 +166,8 @@ namespace UnityEngine
 
 	public class Animator : Behaviour
 	{
-		readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
-		public void SetBool(string name, bool value) { bools[name] = value; }
-		public bool GetBool(string name) { bool v; return bools.TryGetValue(name, out v) && v; }
+		// Nothing reads the animator's parameters: it plays nothing.
+		public void SetBool(string name, bool value) { }
 	}
 
 	// Plays for its duration (scaled time) unless it loops; particles stay alive for their lifetime after emission ends.

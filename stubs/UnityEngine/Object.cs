@@ -144,7 +144,7 @@ namespace UnityEngine
 		static bool Serialized(FieldInfo f)
 		{
 			if (f.IsInitOnly || f.IsLiteral || f.IsDefined(typeof(NonSerializedAttribute), false)) return false;
-			return f.IsPublic || f.IsDefined(typeof(SerializeField), false);
+			return f.IsPublic;
 		}
 
 		static bool TryCopy(object v, Type type, Dictionary<Object, Object> map, bool engineType, out object result)

@@ -222,7 +222,7 @@ namespace UnityEngine
 		static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 		static int stepCount;
 
-		internal static void Reset() { touching.Clear(); }
+		internal static void Reset() { touching.Clear(); stepCount = 0; }
 
 		static List<T> Live<T>() where T : Component
 		{
@@ -251,6 +251,7 @@ namespace UnityEngine
 
 		// One physics step: rigidbodies move, then trigger pairs start, stay or end.
 		// A pair is looked at when one of them is on a rigidbody or has moved since the last step, or when it touched before.
+		// A collider seen for the first time (step 0) has not moved.
 		internal static void Simulate(float dt)
 		{
 			foreach (Rigidbody r in Live<Rigidbody>()) r.Integrate(dt);
@@ -261,7 +262,7 @@ namespace UnityEngine
 			{
 				Bounds b = c.bounds;
 				c.body = c.attachedRigidbody;
-				if (c.body != null || (c.step == stepCount - 1 && c.box.center != b.center)) moving.Add(c);
+				if (c.body != null || (c.step != 0 && c.step == stepCount - 1 && c.box.center != b.center)) moving.Add(c);
 				c.box = b;
 				c.step = stepCount;
 			}

@@ -61,7 +61,6 @@ namespace UnityEngine
 		public void SetTexture(string propertyName, Texture value) { values[propertyName] = value; }
 		public Texture GetTexture(string propertyName) { object v; return values.TryGetValue(propertyName, out v) ? (Texture)v : null; }
 		public void SetVector(string propertyName, Vector4 value) { values[propertyName] = value; }
-		public Vector4 GetVector(string propertyName) { object v; return values.TryGetValue(propertyName, out v) ? (Vector4)v : new Vector4(); }
 	}
 
 	public class Texture : Object

@@ -71,31 +71,25 @@ namespace UnityEngine
 	public static class Input
 	{
 		static Touch[] current = new Touch[0];
-		static readonly bool[] buttons = new bool[3], buttonsBefore = new bool[3];
 		static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>(), keysBefore = new HashSet<KeyCode>();
-		static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 
 		public static Vector3 mousePosition { get; set; }
 		public static int touchCount { get { return current.Length; } }
 		public static Touch[] touches { get { return (Touch[])current.Clone(); } }
 		public static Touch GetTouch(int index) { return current[index]; }
 
-		public static bool GetMouseButton(int button) { return buttons[button]; }
-		public static bool GetMouseButtonDown(int button) { return buttons[button] && !buttonsBefore[button]; }
-		public static bool GetMouseButtonUp(int button) { return !buttons[button] && buttonsBefore[button]; }
-		public static bool GetKey(KeyCode key) { return keys.Contains(key); }
+		// The phone has no mouse and no axes: the host sets touches and keys only.
+		public static bool GetMouseButton(int button) { return false; }
+		public static bool GetMouseButtonDown(int button) { return false; }
+		public static bool GetMouseButtonUp(int button) { return false; }
 		public static bool GetKeyDown(KeyCode key) { return keys.Contains(key) && !keysBefore.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return !keys.Contains(key) && keysBefore.Contains(key); }
-		public static float GetAxis(string axisName) { float v; return axes.TryGetValue(axisName, out v) ? v : 0f; }
+		public static float GetAxis(string axisName) { return 0f; }
 
-		public static void SetMouseButton(int button, bool down) { buttons[button] = down; }
 		public static void SetTouches(params Touch[] touches) { current = (Touch[])touches.Clone(); }
 		public static void SetKey(KeyCode key, bool down) { if (down) keys.Add(key); else keys.Remove(key); }
-		public static void SetAxis(string axisName, float value) { axes[axisName] = value; }
 
 		internal static void EndFrame()
 		{
-			Array.Copy(buttons, buttonsBefore, buttons.Length);
 			keysBefore.Clear();
 			keysBefore.UnionWith(keys);
 			List<Touch> next = new List<Touch>();
@@ -108,11 +102,8 @@ namespace UnityEngine
 		internal static void Reset()
 		{
 			current = new Touch[0];
-			Array.Clear(buttons, 0, buttons.Length);
-			Array.Clear(buttonsBefore, 0, buttonsBefore.Length);
 			keys.Clear();
 			keysBefore.Clear();
-			axes.Clear();
 			mousePosition = Vector3.zero;
 		}
 	}
@@ -143,7 +134,6 @@ namespace UnityEngine
 		// Sends OnApplicationQuit; the host stops running frames.
 		public static void Quit() { Engine.Broadcast("OnApplicationQuit", null, false); }
 
-		public static void LoadLevel(string name) { Engine.QueueLoad(new AsyncOperation(name, false)); }
 		public static void LoadLevelAdditive(string name) { Engine.QueueLoad(new AsyncOperation(name, true)); }
 
 		// The load takes about half a second of unscaled time, then the scene switches at the end of a frame.
@@ -243,7 +233,4 @@ namespace UnityEngine
 		internal readonly Type type;
 		public RequireComponent(Type requiredComponent) { type = requiredComponent; }
 	}
-
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class SerializeField : Attribute { }
 }

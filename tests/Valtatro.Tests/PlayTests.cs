@@ -279,28 +279,6 @@ namespace Valtatro.Tests
 		}
 
 		[Fact]
-		public void ContinueSpendsLivesAndTheRunGoesOn()
-		{
-			Ride();
-			Rider.Crash(PlayerController.CrashType.Fly);
-			Until(() => State == GUIController.GUIState.Continue, 3);
-			Assert.Equal("clicked ContinueGame" + Environment.NewLine, Do("click ContinueGame"));
-			Assert.Equal(14, AccountManager.Instance.Account.Lives);
-			Assert.Equal(GUIController.GUIState.Game, State);
-
-			float z = Player.TrackPosition.z;
-			Until(() => !Player.Dead, 3);
-			Assert.Equal(1, Stat("revives"));
-			Until(() => CameraController.Instance.Mode == CameraMode.FollowPlayer, 1);
-			Engine.Wait(1.5f);
-			Assert.True(Player.TrackPosition.z > z + 20, "z " + Player.TrackPosition.z);
-
-			Rider.Crash(PlayerController.CrashType.Fly);
-			Until(() => State == GUIController.GUIState.Continue, 3);
-			Assert.Contains("Use 2 lives to continue?", Do("screen"));
-		}
-
-		[Fact]
 		public void TheCameraFliesTheTrackOnTheTitleFollowsTheRiderAndSwoopsOnASplat()
 		{
 			StartGame();

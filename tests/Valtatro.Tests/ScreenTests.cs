@@ -178,10 +178,17 @@ namespace Valtatro.Tests
 			Click("ContinueGame");
 			Assert.Equal(State.Game, Now);
 			Assert.Equal(lives - 1, account.Lives);
-			Until(() => !GameManager.Instance.Player.Dead, 3.0f);
+			PlayerState player = GameManager.Instance.Player;
+			float z = player.TrackPosition.z;
+			Until(() => !player.Dead, 3.0f);
+			Assert.Equal(1, StatManager.Instance.GetPlayerStat("revives").Value);
+			Until(() => CameraController.Instance.Mode == CameraMode.FollowPlayer, 1);
+			Engine.Wait(1.5f);
+			Assert.True(player.TrackPosition.z > z + 20, "the run goes on");
 
 			Crash();
 			Assert.Equal(2, screen.Lives);
+			Assert.Contains("Use 2 lives to continue?", screen.Message);
 			Click("EndGame");
 			Assert.Equal(State.GameOver, Now);
 			Assert.NotNull(Shown<GameOverUI.Root>());
@@ -260,97 +267,16 @@ namespace Valtatro.Tests
 		}
 
 		[Fact]
-		public void ChooseSelectsAnUnlockedRiderAndGoesBack()
-		{
-			StartGame();
-			CharacterManager.Instance.UnlockCharacter("Panther");
-			Click("ShowCharacters");
-			CharactersUI.Root screen = Shown<CharactersUI.Root>();
-			Assert.Equal(new[] { "fox", "panther", "gopher" }, Enumerable.Range(0, 3).Select(i => screen.Characters.GetItem(i).Name));
-			Assert.True(screen.Characters.GetItem(0).Selected);
-
-			Assert.Equal("clicked Select" + Environment.NewLine, Do("click Characters 2 Select"));
-			Click("Choose");
-			Assert.False(screen.SelectingCharacter);
-
-			Do("click Characters 1 Select");
-			Assert.True(screen.Characters.GetItem(1).Selected);
-			Click("Choose");
-			Assert.True(screen.SelectingCharacter);
-			Until(() => Now == State.Title, 2.0f);
-			Assert.Equal("Panther", CharacterManager.Instance.GetCurrentCharacter().Id);
-		}
-
-		[Fact]
-		public void ChoosingARiderThatCostsMoreCoinsThanOwnedOffersCoins()
-		{
-			StartGame();
-			Click("ShowCharacters");
-			Do("click Characters 1 Select");
-			Click("Choose");
-			Assert.Equal("Get More Coins?", Shown<Alert.Root>().Title);
-			Click("No");
-			Assert.Null(DialogManager.Dialog);
-			Assert.Equal(State.Characters, Now);
-			Assert.False(Shown<CharactersUI.Root>().Characters.GetItem(1).Unlocked);
-			Assert.Equal("Fox", CharacterManager.Instance.GetCurrentCharacter().Id);
-		}
-
-		[Fact]
-		public void AchievementRowsRedeemTheirRewardOnceAndLeaderboardsOpen()
-		{
-			StartGame();
-			Account account = AccountManager.Instance.Account;
-			AchievementManager.Instance.CompleteAchievement("bigAir1");
-			Click("ShowAchievements");
-			Collection<AchievementsUI.AchievementContext> rows = Shown<AchievementsUI.Root>().Achievements;
-			int row = Enumerable.Range(0, rows.Count).Single(i => rows.GetItem(i).Id == "bigAir1");
-			Assert.Equal("tap for reward!", rows.GetItem(row).ProgressDescription);
-			Assert.DoesNotContain(Enumerable.Range(0, rows.Count), i => rows.GetItem(i).Id == "bigAir3");
-
-			Do("click Achievements " + row + " RedeemReward");
-			Assert.Equal(100, account.Coins);
-			Assert.Equal("complete!", rows.GetItem(row).ProgressDescription);
-			Assert.Equal("bigAir1 100", FlurryAndroid.Events.Where(e => e.Name == "achievement_redeem").Select(e => e.Parameters["achievement_id"] + " " + e.Parameters["reward_coins"]).Single());
-			Do("click Achievements " + row + " RedeemReward");
-			Assert.Equal(100, account.Coins);
-
-			Click("ShowLeaderboards");
-			Assert.Equal(State.Leaderboards, Now);
-			Click("Back");
-			Assert.Equal(State.Achievements, Now);
-			Click("Back");
-			Assert.Equal(State.Title, Now);
-		}
-
-		[Fact]
-		public void SettingsTogglesFlipTheSettingsTheScreenShows()
-		{
-			StartGame();
-			Click("ShowSettings");
-			SettingsUI.Root screen = Shown<SettingsUI.Root>();
-			Settings settings = SettingsManager.Instance.Settings;
-			foreach (var (command, value) in new (string, Func<bool>)[]
-			{
-				("ToggleSound", () => screen.Mute == settings.Mute && settings.Mute),
-				("ToggleMusic", () => screen.MusicMute == settings.MusicMute && settings.MusicMute),
-				("ToggleIntro", () => screen.IntroActive == settings.IntroActive && !settings.IntroActive),
-				("ToggleTutorial", () => screen.TutorialActive == settings.TutorialActive && settings.TutorialActive),
-			})
-			{
-				Click(command);
-				Assert.True(value(), command);
-			}
-		}
-
-		[Fact]
 		public void QualityDialogAppliesTheChosenLevelOnlyOnOk()
 		{
 			StartGame();
 			Quality.QualityManager quality = Quality.QualityManager.Instance;
 			Quality.Level level = quality.CurrentLevel;
 			Click("ShowSettings");
+			Assert.Equal("Medium", Shown<SettingsUI.Root>().Quality);
 			Click("SelectQualityLevel");
+			// The open dialog covers the screen (issue 17).
+			Assert.StartsWith("no visible command", Do("click SelectQualityLevel"));
 			Dialogs.Quality.Root dialog = Shown<Dialogs.Quality.Root>();
 			Assert.Equal("Graphics Quality", dialog.Title);
 			Assert.True(dialog.MediumSelected);
@@ -367,6 +293,7 @@ namespace Valtatro.Tests
 			Click("Yes");
 			Assert.Null(Shown<Dialogs.Quality.Root>());
 			Assert.Equal(Quality.Level.Low, quality.CurrentLevel);
+			Assert.Equal((int)Quality.Level.Low, SettingsManager.Instance.Settings.Quality);
 			Assert.Equal(quality.CurrentLevelName, Shown<SettingsUI.Root>().Quality);
 			Assert.NotEqual(quality.GetQualityName(level), Shown<SettingsUI.Root>().Quality);
 		}

@@ -315,6 +315,8 @@ namespace Valtatro.Tests
 			int rubies = Row(rows, a => a.Id == "rubies2");
 			int bigAir = Row(rows, a => a.Id == "bigAir1");
 			Assert.Equal("tap for reward!", rows.GetItem(rubies).ProgressDescription);
+			Assert.Equal("tap for reward!", rows.GetItem(bigAir).ProgressDescription);
+			Assert.Equal(-1, Row(rows, a => a.Id == "bigAir3"));
 			int lives = Account.Lives;
 			Do("click Achievements " + rubies + " RedeemReward");
 			Do("click Achievements " + bigAir + " RedeemReward");
@@ -322,7 +324,18 @@ namespace Valtatro.Tests
 			Assert.Equal(lives + 3, Account.Lives);
 			Assert.Equal(100, Account.Coins);
 			Assert.Equal("complete!", rows.GetItem(rubies).ProgressDescription);
+			Assert.Equal("complete!", rows.GetItem(bigAir).ProgressDescription);
 			Assert.True(AchievementManager.Instance.GetPlayerAchievement("rubies2").Redeemed);
+			// Each redeemed reward is logged once (issue 15).
+			Assert.Equal(new[] { "rubies2 0 3", "bigAir1 100 0" }, FlurryAndroid.Events.Where(e => e.Name == "achievement_redeem")
+				.Select(e => e.Parameters["achievement_id"] + " " + e.Parameters["reward_coins"] + " " + e.Parameters["reward_lives"]));
+
+			Do("click ShowLeaderboards");
+			Assert.Equal(GUIController.GUIState.Leaderboards, State);
+			Do("click Back");
+			Assert.Equal(GUIController.GUIState.Achievements, State);
+			Do("click Back");
+			Assert.Equal(GUIController.GUIState.Title, State);
 		}
 
 		// 4.7
@@ -333,21 +346,28 @@ namespace Valtatro.Tests
 			Do("click ShowCharacters");
 			CharactersScreen screen = View<CharactersScreen>();
 			Assert.Equal(new[] { "fox", "panther", "gopher" }, Rows(screen.Characters).Select(c => c.Name));
-			Do("click Characters 2 Select");
+			Assert.True(screen.Characters.GetItem(0).Selected);
+			Assert.Equal("clicked Select" + Environment.NewLine, Do("click Characters 2 Select"));
 			Do("click Choose");
 			Assert.Null(DialogManager.Dialog);
+			Assert.False(screen.SelectingCharacter);
 
 			Do("click Characters 1 Select");
+			Assert.True(screen.Characters.GetItem(1).Selected);
 			Do("click Choose");
 			Assert.Equal("Get More Coins?", ((Alert.Root)DialogManager.Dialog.GetComponent<NguiRootContext>().GetContext()).Title);
 			Do("click No");
+			Assert.Null(DialogManager.Dialog);
+			Assert.Equal(GUIController.GUIState.Characters, State);
 			Assert.False(screen.Characters.GetItem(1).Unlocked);
+			Assert.Equal("Fox", CharacterManager.Instance.GetCurrentCharacter().Id);
 
 			Account.AddCoins(5000);
 			Do("click Choose");
 			Assert.True(screen.Characters.GetItem(1).Unlocked);
 			Assert.Equal(0, Account.Coins);
 			Do("click Choose");
+			Assert.True(screen.SelectingCharacter);
 			Until(() => State == GUIController.GUIState.Title, 5);
 			Assert.Equal("Panther", CharacterManager.Instance.GetCurrentCharacter().Id);
 		}
@@ -388,9 +408,12 @@ namespace Valtatro.Tests
 			Engine.Wait(1.1f);
 			Assert.Equal(0.0f, AudioListener.volume);
 			Assert.Equal(0.0f, Volume("MenuMusic"));
-			Assert.True(View<SettingsScreen>().MusicMute);
+			Settings settings = SettingsManager.Instance.Settings;
+			Assert.True(View<SettingsScreen>().Mute && settings.Mute);
+			Assert.True(View<SettingsScreen>().MusicMute && settings.MusicMute);
 
 			Do("click ToggleTutorial");
+			Assert.True(View<SettingsScreen>().TutorialActive && settings.TutorialActive);
 			Do("click Back");
 			StartRun();
 			Assert.True(TutorialManager.Instance.Active);
@@ -400,28 +423,9 @@ namespace Valtatro.Tests
 			Do("click ShowTitle");
 			Do("click ShowSettings");
 			Do("click ToggleIntro");
+			Assert.False(View<SettingsScreen>().IntroActive || settings.IntroActive);
 			Start();
 			WaitFor("Game", 5);
-		}
-
-		// 4.10
-		[Fact]
-		public void TheQualityDialogSetsTheLevelOnlyWhenConfirmed()
-		{
-			StartGame();
-			Do("click ShowSettings");
-			Assert.Equal("Medium", View<SettingsScreen>().Quality);
-			foreach (string answer in new[] { "Cancel", "Yes" })
-			{
-				Do("click SelectQualityLevel");
-				Engine.Frame();
-				Do("click SelectVeryHigh");
-				Do("click " + answer);
-				Assert.Null(DialogManager.Dialog);
-			}
-			Assert.Equal(Quality.Level.VeryHigh, Quality.QualityManager.Instance.CurrentLevel);
-			Assert.Equal("Very High", View<SettingsScreen>().Quality);
-			Assert.Equal((int)Quality.Level.VeryHigh, SettingsManager.Instance.Settings.Quality);
 		}
 
 		// 4.11 and 3.19's TutorialTrigger

@@ -34,15 +34,14 @@ namespace Valtatro.Tests
 			WaitFor("Game");
 		}
 
-		[Theory]
-		[InlineData("Load")]
-		[InlineData("Skip")]
-		public void IntroCommandsLoadTheGame(string command)
+		// Load and Skip both run LoadGame.
+		[Fact]
+		public void IntroSkipLoadsTheGame()
 		{
 			Start();
 			WaitFor("Intro");
 			Engine.Frame();
-			Assert.Equal("clicked " + command + Environment.NewLine, Do("click " + command));
+			Assert.Equal("clicked Skip" + Environment.NewLine, Do("click Skip"));
 			Assert.Equal(0.0f, Time.timeScale);
 			WaitFor("Game", 5.0f);
 		}

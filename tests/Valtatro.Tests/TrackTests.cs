@@ -154,6 +154,20 @@ namespace Valtatro.Tests
 			Assert.Contains(158, triggers);
 		}
 
+		// Issue 17: the scene's layout props stand still and have no rigidbody, so they raise no
+		// triggers among themselves.
+		[Fact]
+		public void PropsThatNeverMovedRaiseNoTriggers()
+		{
+			string log = Logged(() => StartGame(built: () =>
+			{
+				ThemeManager.Instance.Mode = ThemeManager.ThemeMode.Test;
+				Managers().gameObject.SetActive(true);
+			}));
+			Assert.DoesNotContain("NullReferenceException", log);
+			Assert.Empty(GameManager.Instance.Game.Achievements);
+		}
+
 		[Fact]
 		public void TestSceneLoadsTheGameBesideItAndRemovesThemesCopsAndTheTestLight()
 		{
