@@ -1,5 +1,6 @@
 // The host's typed commands: frames and waits, the screen (the renderer's stand-in: it reads the
-// bound contexts of the visible views), clicks on bound commands, and the phone's touches and back key.
+// bound contexts of the visible views), clicks on bound commands, typing into bound values, and the
+// phone's touches and back key.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -37,6 +38,9 @@ namespace Host
 				break;
 			case "click":
 				output.WriteLine(words.Length >= 4 ? Click(words[1], int.Parse(words[2]), words[3]) : Click(words[1]));
+				break;
+			case "type":
+				output.WriteLine(Type(words[1], string.Join(" ", words.Skip(2))));
 				break;
 			case "swipe":
 				Swipe(words[1]);
@@ -150,7 +154,7 @@ namespace Host
 		}
 
 		/// <summary>
-		/// The views a press reaches: while a dialog is open it covers the screen, so only its own.
+		/// The views a touch reaches: while a dialog is open it covers the screen, so only its own.
 		/// </summary>
 		static IEnumerable<Context> Pressable()
 		{
@@ -191,6 +195,25 @@ namespace Host
 					return Invoke(item, command);
 			}
 			return "no visible command " + list + " " + row + " " + name;
+		}
+
+		/// <summary>
+		/// Sets the string value NAME (or a path such as Provider.Name) of a visible view's context, as
+		/// typing into its bound input does.
+		/// </summary>
+		public static string Type(string name, string text)
+		{
+			foreach (Context view in Pressable())
+			{
+				Property<string> value = Find(view, name + "Property") as Property<string>;
+				if (value != null)
+				{
+					value.SetValue(text);
+					Engine.Frame();
+					return "typed " + name;
+				}
+			}
+			return "no visible value " + name;
 		}
 
 		static string Invoke(Context context, MethodInfo command)

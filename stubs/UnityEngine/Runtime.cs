@@ -16,7 +16,7 @@ namespace UnityEngine
 		public static float fixedDeltaTime = 0.02f;
 		public static float realtimeSinceStartup { get { return (float)realNow; } }
 		public static float timeScale = 1f;
-		internal static int frameCount { get; private set; }
+		public static int frameCount { get; private set; }
 
 		internal static void Reset()
 		{

@@ -14,6 +14,7 @@ using GameUI = Valtatro.Dalsarex.GUI.GameUI;
 using PausedUI = Valtatro.Dalsarex.GUI.PausedUI;
 using PowerUpsUI = Valtatro.Dalsarex.GUI.PowerUpsUI;
 using SettingsUI = Valtatro.Dalsarex.GUI.SettingsUI;
+using StatsUI = Valtatro.Dalsarex.GUI.StatsUI;
 using State = GUIController.GUIState;
 using TitleUI = Valtatro.Dalsarex.GUI.TitleUI;
 
@@ -264,6 +265,53 @@ namespace Valtatro.Tests
 			Assert.Equal(started, GameManager.Instance.Game.Started);
 			Assert.False(GameManager.Instance.Player.Dead);
 			Assert.Null(DialogManager.Dialog);
+		}
+
+		// Issue 18: the stats in SortIndex order, with the values the run changed.
+		[Fact]
+		public void StatsListTheValuesOfARun()
+		{
+			StartGame();
+			StartRun();
+			Until(() => !GameManager.Instance.Player.Controller.Dropping, 1);
+			Do("swipe up");
+			Click("Pause");
+			Click("ShowTitle");
+			Click("ShowAchievements");
+			Click("ShowStats");
+			Collection<StatsUI.StatContext> rows = Shown<StatsUI.Root>().Stats;
+			Assert.Equal(StatManager.Instance.Stats.OrderBy(s => s.SortIndex).Select(s => s.Name), Enumerable.Range(0, rows.Count).Select(i => rows.GetItem(i).Name));
+			StatsUI.StatContext jumps = Enumerable.Range(0, rows.Count).Select(i => rows.GetItem(i)).Single(r => r.Name == "Jumps");
+			Assert.Equal(1, jumps.Value);
+			Click("Back");
+			Assert.Equal(State.Achievements, Now);
+		}
+
+		// Issue 18: each Dev reset empties what it names, and the Stats and Achievements screens
+		// show it.
+		[Fact]
+		public void DevResetsStatsAchievementsAndPasses()
+		{
+			StartGame();
+			StatManager.Instance.Add("jumps", 2);
+			AchievementManager.Instance.CompleteAchievement("bigAir1");
+			Leaderboards.PlayerPasses passes = Leaderboards.LeaderboardManager.Instance.PlayerPasses;
+			Leaderboards.LeaderboardEntry sam = new Leaderboards.LeaderboardEntry { Id = "sam" };
+			passes.Pass(sam);
+			Click("ShowSettings");
+			Click("ShowDev");
+			Click("ResetStats");
+			Click("ResetAchievements");
+			Click("ResetPasses");
+			Assert.False(passes.HasPassed(sam));
+			Click("Back");
+			Click("Back");
+			Click("ShowAchievements");
+			Collection<AchievementsUI.AchievementContext> achievements = Shown<AchievementsUI.Root>().Achievements;
+			Assert.Equal("0/1", Enumerable.Range(0, achievements.Count).Select(i => achievements.GetItem(i)).Single(a => a.Id == "bigAir1").ProgressDescription);
+			Click("ShowStats");
+			Collection<StatsUI.StatContext> stats = Shown<StatsUI.Root>().Stats;
+			Assert.All(Enumerable.Range(0, stats.Count), i => Assert.Equal(0, stats.GetItem(i).Value));
 		}
 
 		[Fact]

@@ -183,45 +183,50 @@ namespace Valtatro.Tests
 			Assert.Equal(7, user.Id);
 		}
 
+		// Issue 18: the account screen signs in, redeems, asks for a new password and signs out,
+		// showing each answer of the service.
 		[Fact]
-		public void LoginMeRedeemForgotPasswordAndLogoutDoWhatTheServiceAnswers()
+		public void TheAccountScreenShowsWhatTheServiceAnswers()
 		{
 			Hosts("www.altalor.com=" + Service());
-			Boot();
+			StartGame();
 			AltaLorManager altaLor = AltaLorManager.Instance;
 			int loggedIn = 0, loggedOut = 0, expired = 0;
 			altaLor.LoggedIn += delegate { loggedIn++; };
 			altaLor.LoggedOut += delegate { loggedOut++; };
 			altaLor.SessionExpired += delegate { expired++; };
+			Do("click ShowAchievements");
+			Do("click ShowAltaLor");
+			Valtatro.Dalsarex.GUI.AltaLorUI.Root screen = (Valtatro.Dalsarex.GUI.AltaLorUI.Root)Assert.Single(Host.Commands.Views(), v => v is Valtatro.Dalsarex.GUI.AltaLorUI.Root);
 
-			Answer(altaLor.Login(new LoginJson { Email = "ann@example.com", Password = "secret" }));
+			Do("type Email ann@example.com");
+			Do("type Password wrong");
+			Do("click Login");
+			WaitUntil(() => screen.Message != null);
+			Assert.Equal("Invalid password.", screen.Message);
+			Assert.False(screen.LoggedIn);
+
+			Do("type Password secret");
+			Do("click Login");
+			WaitUntil(() => screen.LoggedIn);
+			Assert.Equal("Signed in.", screen.Message);
 			Assert.Equal(1, loggedIn);
-			Assert.True(AltaLorSession.Instance.LoggedIn);
 			Assert.Equal(7, AltaLorSession.Instance.User.Id);
-
 			UserJson me = Assert.IsType<UserJson>(Answer(altaLor.Me()));
 			Assert.Same(me, AltaLorSession.Instance.User);
-			Assert.True(Assert.IsType<ServiceResult>(Answer(altaLor.Redeem("GOLD"))).Success);
-			Assert.True(Assert.IsType<ServiceResult>(Answer(altaLor.ForgotPassword("ann@example.com"))).Success);
 
-			Answer(altaLor.Logout());
+			Do("type Code GOLD");
+			Do("click Redeem");
+			WaitUntil(() => screen.Message == "Reward redeemed.");
+			Do("click ForgotPassword");
+			WaitUntil(() => screen.Message == "Password reset sent.");
+
+			Do("click Logout");
+			WaitUntil(() => !screen.LoggedIn);
 			Assert.Equal(1, loggedOut);
-			Assert.False(AltaLorSession.Instance.LoggedIn);
-
 			Assert.Equal(2, Code(Answer(altaLor.Me())));
 			Assert.Equal(1, expired);
 			Assert.Equal("Your session has expired.", altaLor.GetErrorMessage(2));
-		}
-
-		[Fact]
-		public void AWrongPasswordGivesItsCodeAndMessageAndNoLogin()
-		{
-			Hosts("www.altalor.com=" + Service());
-			Boot();
-			int code = Code(Answer(AltaLorManager.Instance.Login(new LoginJson { Email = "ann@example.com", Password = "wrong" })));
-			Assert.Equal(303, code);
-			Assert.Equal("Invalid password.", AltaLorManager.Instance.GetErrorMessage(code));
-			Assert.False(AltaLorSession.Instance.LoggedIn);
 		}
 
 		[Fact]

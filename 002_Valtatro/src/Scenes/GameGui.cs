@@ -1,17 +1,20 @@
 using UnityEngine;
 using Valtatro.Dalsarex.GUI.AccountUI;
 using Valtatro.Dalsarex.GUI.AchievementsUI;
+using Valtatro.Dalsarex.GUI.AltaLorUI;
 using Valtatro.Dalsarex.GUI.BankUI;
 using Valtatro.Dalsarex.GUI.CharactersUI;
 using Valtatro.Dalsarex.GUI.ContinueUI;
 using Valtatro.Dalsarex.GUI.CountdownUI;
 using Valtatro.Dalsarex.GUI.CreditsUI;
+using Valtatro.Dalsarex.GUI.DevUI;
 using Valtatro.Dalsarex.GUI.GameOverUI;
 using Valtatro.Dalsarex.GUI.GameUI;
 using Valtatro.Dalsarex.GUI.LeaderboardsUI;
 using Valtatro.Dalsarex.GUI.PausedUI;
 using Valtatro.Dalsarex.GUI.PowerUpsUI;
 using Valtatro.Dalsarex.GUI.SettingsUI;
+using Valtatro.Dalsarex.GUI.StatsUI;
 using Valtatro.Dalsarex.GUI.TitleUI;
 
 public static partial class Scenes
@@ -152,6 +155,15 @@ public static partial class Scenes
 		creditsCop.CackleSounds = Sounds(cop, "Cackle");
 		credits.Model = credits.gameObject.AddComponent<CreditsModel>();
 		credits.Model.Cop = creditsCop;
+
+		StatsViewModel stats = GuiScreen<StatsViewModel>("Stats", parent);
+		stats.Model = stats.gameObject.AddComponent<StatsModel>();
+
+		DevViewModel dev = GuiScreen<DevViewModel>("Dev", parent);
+		dev.Model = dev.gameObject.AddComponent<DevModel>();
+
+		AltaLorViewModel altaLor = GuiScreen<AltaLorViewModel>("AltaLor", parent);
+		altaLor.Model = altaLor.gameObject.AddComponent<AltaLorModel>();
 
 		AccountViewModel account = GuiScreen<AccountViewModel>("Account", parent);
 		account.Model = account.gameObject.AddComponent<AccountModel>();

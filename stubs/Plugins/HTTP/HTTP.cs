@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Net;
 using System.Net.Http;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace HTTP
@@ -98,6 +99,7 @@ namespace HTTP
 		public byte[] bytes;
 
 		private volatile bool done;
+		private int sentFrame;
 		public Exception exception;
 		public Response response;
 
@@ -114,15 +116,26 @@ namespace HTTP
 			set { bytes = value == null ? null : Encoding.UTF8.GetBytes(value); }
 		}
 
+		// On a device a frame takes its time; here frames run at once, so a poll of a request that is
+		// still out waits up to one frame step of real time for the answer (not in the frame of Send,
+		// whose caller has yet to hear of the request).
 		public bool isDone
 		{
-			get { return done; }
+			get
+			{
+				if (!done && UnityEngine.Time.frameCount != sentFrame)
+				{
+					SpinWait.SpinUntil(() => done, TimeSpan.FromSeconds(UnityEngine.Engine.Step));
+				}
+				return done;
+			}
 		}
 
 		// Starts the request; isDone turns true when response or exception is set.
 		public void Send()
 		{
 			done = false;
+			sentFrame = UnityEngine.Time.frameCount;
 			exception = null;
 			response = null;
 			string mapped = UnityEngine.HostMap.Resolve(uri);
