@@ -36,21 +36,12 @@ namespace Valtatro.Tests
 			return new GameObject(name).AddComponent<T>();
 		}
 
-		// A restart keeping the data folder, with the save services and a QualityManager whose
-		// detector has the shipped device lists.
+		// A restart of the Game scene keeping the data folder: its QualityManager, whose detector has
+		// the shipped device lists.
 		QualityManager StartQuality()
 		{
-			Engine.Reset(Data, ResourcesPath);
-			Add<SaveManager>("SaveManager");
-			Add<SettingsManager>("SettingsManager");
-			AndroidDeviceDetector detector = Add<AndroidDeviceDetector>("QualityManager");
-			detector.DeviceList = (TextAsset)Resources.Load("DeviceList", typeof(TextAsset));
-			detector.GPUList = (TextAsset)Resources.Load("GPUList", typeof(TextAsset));
-			detector.LowThreshold = 20;
-			detector.MediumThreshold = 40;
-			detector.HighThreshold = 60;
-			detector.VeryHighThreshold = 80;
-			return detector.gameObject.AddComponent<QualityManager>();
+			Load("Game");
+			return QualityManager.Instance;
 		}
 
 		static string Logged(FlurryAndroid.Entry entry)
@@ -77,13 +68,11 @@ namespace Valtatro.Tests
 		{
 			SystemInfo.deviceModel = "LGE Nexus 5";
 			StartQuality();
-			Config.Initialize();
-			GUIController gui = Add<GUIController>("GUI");
-			Add<FramerateTracker>("FramerateTracker");
-			AnalyticsManager analytics = Add<AnalyticsManager>("AnalyticsManager");
+			AnalyticsManager analytics = AnalyticsManager.Instance;
 			Engine.Frames(2);
-			gui.SetState(GUIController.GUIState.Game);
+			GUIController.Instance.SetState(GUIController.GUIState.Game);
 			Engine.Wait(0.6f);
+			FlurryAndroid.Events.Clear();
 
 			TutorialCompleteEvent tutorial = new TutorialCompleteEvent { Retrys = 2 };
 			analytics.LogEvent(new UpgradePowerUpEvent { PowerUpId = "Shield", UpgradeLevel = 3 }, false);
