@@ -15,7 +15,8 @@ namespace AltaLorServer
 	/// A small HTTP/1.1 server (one request per connection). It answers auth/login, user/me,
 	/// auth/logout, auth/forgotpassword and reward/redeem under any path prefix such as /api.
 	/// Failures are HTTP 200 with { "success": false, "code", "message" }, as the game reads them.
-	/// The users file is a JSON array of { "id": int, "email": string, "password": string, "name": string }.
+	/// The users file is a JSON array of { "id": int, "email": string, "password": string, "name": string,
+	/// "rewards": [string] }; rewards, which may be left out, are the codes the user may redeem, each once.
 	/// </summary>
 	public class Server : IDisposable
 	{
@@ -25,6 +26,7 @@ namespace AltaLorServer
 		readonly TcpListener listener;
 		readonly List<JsonElement> users = new List<JsonElement>();
 		readonly Dictionary<string, JsonElement> sessions = new Dictionary<string, JsonElement>();
+		readonly HashSet<string> redeemed = new HashSet<string>();
 
 		public int Port { get { return ((IPEndPoint)listener.LocalEndpoint).Port; } }
 
@@ -152,7 +154,9 @@ namespace AltaLorServer
 			{
 				if (!signedIn)
 					return Error(2, "Session expired.");
-				if (Text(input, "sig") != Md5(user.GetProperty("id").GetInt32() + Text(input, "token") + RewardSecret))
+				string code = Text(input, "token");
+				if (Text(input, "sig") != Md5(user.GetProperty("id").GetInt32() + code + RewardSecret) || !Listed(user, code)
+					|| !redeemed.Add(user.GetProperty("id").GetInt32() + ":" + code))
 					return Error(100, "Invalid parameter.");
 				return "{\"success\":true}";
 			}
@@ -191,6 +195,20 @@ namespace AltaLorServer
 					return user;
 			}
 			return default(JsonElement);
+		}
+
+		static bool Listed(JsonElement user, string code)
+		{
+			JsonElement rewards;
+			if (user.TryGetProperty("rewards", out rewards) && rewards.ValueKind == JsonValueKind.Array)
+			{
+				foreach (JsonElement reward in rewards.EnumerateArray())
+				{
+					if (reward.ValueKind == JsonValueKind.String && reward.GetString() == code)
+						return true;
+				}
+			}
+			return false;
 		}
 
 		static string Text(JsonElement element, string name)

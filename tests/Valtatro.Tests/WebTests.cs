@@ -71,7 +71,7 @@ namespace Valtatro.Tests
 		string Service()
 		{
 			string users = Path.Combine(Data, "users.json");
-			File.WriteAllText(users, "[{\"id\":7,\"email\":\"ann@example.com\",\"password\":\"secret\",\"name\":\"Ann\"}]");
+			File.WriteAllText(users, "[{\"id\":7,\"email\":\"ann@example.com\",\"password\":\"secret\",\"name\":\"Ann\",\"rewards\":[\"GOLD\"]}]");
 			server = AltaLorServer.Server.Start(0, users);
 			return "http://127.0.0.1:" + server.Port;
 		}
@@ -183,7 +183,7 @@ namespace Valtatro.Tests
 			Assert.Equal(7, user.Id);
 		}
 
-		// Issue 18: the account screen signs in, redeems, asks for a new password and signs out,
+		// Issue 18: the account screen signs in, redeems (a listed code once, no other), asks for a new password and signs out,
 		// showing each answer of the service.
 		[Fact]
 		public void TheAccountScreenShowsWhatTheServiceAnswers()
@@ -215,9 +215,14 @@ namespace Valtatro.Tests
 			UserJson me = Assert.IsType<UserJson>(Answer(altaLor.Me()));
 			Assert.Same(me, AltaLorSession.Instance.User);
 
+			Do("type Code SPRING");
+			Do("click Redeem");
+			WaitUntil(() => screen.Message == "Invalid parameter.");
 			Do("type Code GOLD");
 			Do("click Redeem");
 			WaitUntil(() => screen.Message == "Reward redeemed.");
+			Do("click Redeem");
+			WaitUntil(() => screen.Message == "Invalid parameter.");
 			Do("click ForgotPassword");
 			WaitUntil(() => screen.Message == "Password reset sent.");
 

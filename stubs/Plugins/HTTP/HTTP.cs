@@ -116,14 +116,18 @@ namespace HTTP
 			set { bytes = value == null ? null : Encoding.UTF8.GetBytes(value); }
 		}
 
-		// On a device a frame takes its time; here frames run at once, so a poll of a request that is
-		// still out waits up to one frame step of real time for the answer (not in the frame of Send,
-		// whose caller has yet to hear of the request).
+		// An answer does not come in the frame of Send, whose caller has yet to hear of the request.
+		// On a device a frame takes its time; here frames run at once, so a later poll of a request
+		// that is still out waits up to one frame step of real time for the answer.
 		public bool isDone
 		{
 			get
 			{
-				if (!done && UnityEngine.Time.frameCount != sentFrame)
+				if (UnityEngine.Time.frameCount == sentFrame)
+				{
+					return false;
+				}
+				if (!done)
 				{
 					SpinWait.SpinUntil(() => done, TimeSpan.FromSeconds(UnityEngine.Engine.Step));
 				}
