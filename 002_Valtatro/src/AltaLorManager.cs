@@ -305,8 +305,8 @@ public class AltaLorManager : Singleton<AltaLorManager>
 			DateTime expireDate = DateTime.Now;
 			foreach(string valuePair in cookieString.Split(';'))
 			{
-				string[] cookieValueArray = valuePair.Split('=');
-				string attribute = cookieValueArray[0];
+				string[] cookieValueArray = valuePair.Split(new char[] { '=' }, 2);
+				string attribute = cookieValueArray[0].Trim();
 				string attributeValue = null;
 				if(cookieValueArray.Length > 1)
 				{

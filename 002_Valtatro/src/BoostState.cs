@@ -24,19 +24,20 @@ public class BoostState
         Initialize();
     }
 
-    private void Initialize()
+    private void Initialize(bool notify = true)
     {
         // Reloads the level on every reset, so the slot count and boost stats follow the current
-        // upgrade. OnCanistersChanged always fires here.
+        // upgrade. OnCanistersChanged fires here unless notify is off.
         Level = PowerUpManager.Instance.GetBoostLevel();
         Canisters = 0;
         ActiveBoosts = 0;
-        CanistersChanged();
+        if (notify)
+            CanistersChanged();
     }
 
     public void Reset(bool notify = true)
     {
-        Initialize();
+        Initialize(notify);
     }
 
     public void AddCanister()

@@ -54,7 +54,7 @@ public class CoinPickup : Prop
 		if (player == null || player.Controller == null) return;
 
 		CoinMagnetState coinMagnet = player.CoinMagnet;
-		if (!coinMagnet.Active) return;
+		if (!coinMagnet.Active && !attracting) return;
 
 		if (IsRuby && !coinMagnet.AttractRubies) return;
 

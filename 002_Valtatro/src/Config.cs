@@ -95,6 +95,7 @@ public class Config : Singleton<Config>, JsonSerializable
         catch (System.Exception exc)
         {
             Debug.LogWarning("Error parsing json data. " + exc.Message);
+            return false;
         }
 
         return true;

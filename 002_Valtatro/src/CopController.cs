@@ -296,9 +296,10 @@ public class CopController : MonoBehaviour
 		}
 		
 		// AttackEvaded is measured from the last scheduled time, so once AttackEvadeTime has
-		// passed since then, a new attack is scheduled. ScheduleAttack returns early while one is
-		// already pending or a retreat is scheduled.
+		// passed since then, an attack still pending is dropped and a new one is scheduled.
+		// ScheduleAttack returns early while a retreat is scheduled.
 		if (state == CopState.Pursuit && AttackEvaded) {
+			CancelAttack();
 			ScheduleAttack();
 		}
 		
@@ -494,8 +495,9 @@ public class CopController : MonoBehaviour
 		if (state != CopState.Pursuit) return;
 		
 		float time = Time.time;
-		// lastInRangeTime is only refreshed while the cop is close. Staying farther than
-		// ClearDistance for OutrunClearTime, or falling past OutrunDistance, ends the pursuit.
+		// lastInRangeTime is set on entering Pursuit and refreshed while the cop is close. Staying
+		// farther than ClearDistance for OutrunClearTime, or falling past OutrunDistance, ends the
+		// pursuit.
 		if (distanceBehind < ClearDistance) {
 			lastInRangeTime = time;
 		}
@@ -657,6 +659,7 @@ public class CopController : MonoBehaviour
 			splineController.Stop();
 			catchupStartTime = t;
 		} else if (state == CopState.Pursuit) {
+			lastInRangeTime = t;
 			ScheduleTargetOffsetChange();
 			ScheduleAttack();
 		} else if (state == CopState.Attack) {

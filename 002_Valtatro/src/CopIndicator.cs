@@ -71,6 +71,7 @@ public class CopIndicator : MonoBehaviour
 		float height = uiRoot.manualHeight * 0.5f;
 		
 		Vector3 position = camera.WorldToScreenPoint(cop.transform.position);
+		position.x *= scale;
 		// Moves the origin to the screen centre to match the UI's local space.
 		position.x -= width;
 		position.y -= height;

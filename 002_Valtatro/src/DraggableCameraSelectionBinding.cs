@@ -389,6 +389,20 @@ public class DraggableCameraSelectionBinding : NguiBinding
             Vector3 displacement = new Vector3(currentPosition.x, t.position.y, currentPosition.z);
             var distance = displacement - currentPosition;
 
+            if (distance.magnitude < 0.0001f)
+            {
+                if (IsMoving && Stable != null)
+                {
+                    Stable(this, System.EventArgs.Empty);
+                }
+                IsMoving = false;
+                SnapMode = false;
+            }
+            else
+            {
+                IsMoving = true;
+            }
+
             // The vertical path skips the minor-momentum gate and checks direction for any nonzero
             // momentum.
             if (!IsTipOrTail())

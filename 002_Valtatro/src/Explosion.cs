@@ -85,7 +85,7 @@ public class Explosion : MonoBehaviour
     {
         transform.position += velocity * Time.deltaTime;
         // Speed drops by Deceleration per second. For example, 10 at 5 per second takes 2 s. A
-        // zero velocity stays zero.
-        velocity -= velocity.normalized * Deceleration * Time.deltaTime;
+        // zero velocity stays zero, and speed stops at zero.
+        velocity -= velocity.normalized * Mathf.Min(velocity.magnitude, Deceleration * Time.deltaTime);
     }
 }

@@ -39,9 +39,8 @@ public class GameContinueEvent : CustomEvent
 			
 			parameters.Add("lives_spent", LivesSpent.ToString());			
 			parameters.Add("lives", AccountManager.Instance.Account.Lives.ToString());
-			// Minutes is the minutes part of PlayTime, not total minutes: 75 minutes of play
-			// reports 15.
-			parameters.Add("playtime", GameManager.Instance.Game.PlayTime.Minutes.ToString());
+			// Whole minutes of PlayTime: 75 minutes of play reports 75.
+			parameters.Add("playtime", ((int)GameManager.Instance.Game.PlayTime.TotalMinutes).ToString());
 			
 			return parameters;
 		}

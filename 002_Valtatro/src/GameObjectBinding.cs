@@ -64,8 +64,11 @@ public class GameObjectBinding : NguiBinding
     {
         if (_properties[typeof(GameObject)] != null)
         {
-            // Throws if the bound property holds null.
             var value = (_properties[typeof(GameObject)] as Property<GameObject>).GetValue();
+            if (value == null)
+            {
+                return;
+            }
             // Reparents the bound object under this one; local offsets are kept.
             value.transform.parent = gameObject.transform;
             if (Activate)

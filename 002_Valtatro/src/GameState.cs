@@ -173,8 +173,8 @@ public class GameState : UnityEngine.Object
 			if (StartTime.Ticks == 0)
 				return new TimeSpan(0);
 			
-			// Don't include paused time
-			return DateTime.Now - StartTime - PausedTime;
+			// Don't include paused time, nor the pause going on
+			return DateTime.Now - StartTime - PausedTime - (Paused && Started ? DateTime.Now - pauseStart : TimeSpan.Zero);
 		}
 	}
 	
@@ -221,8 +221,8 @@ public class GameState : UnityEngine.Object
 	{
 		Started = true;
 		StartTime = DateTime.Now;
-		PausedTime = TimeSpan.Zero;
 		Paused = false;
+		PausedTime = TimeSpan.Zero;
 		Time.timeScale = 1.0f;
 		
 		// Reset removes the object named GameCharacter, so it must run before CreateGameCharacter

@@ -19,8 +19,7 @@ public class LayoutAnalysis : IComparable<LayoutAnalysis>
 	
 	public int CompareTo(LayoutAnalysis other)
 	{
-		// Sorts by max density, highest first. It never returns 0, even for equal values or for
-		// the same instance.
-		return MaxDensity > other.MaxDensity ? -1 : 1;
+		// Sorts by max density, highest first.
+		return other.MaxDensity.CompareTo(MaxDensity);
 	}
 }

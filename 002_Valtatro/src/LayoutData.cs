@@ -90,7 +90,7 @@ public class LayoutData
 		{
 			return;
 		}
-		float width = lightmapWidth / segmentLength * Length; 
+		float width = (float)lightmapWidth / segmentLength * Length; 
 		int height = (int) Mathf.Pow(2, Mathf.Floor(Mathf.Log(width, 2)));
 		lightmaps.AddLightmapTemplate(lightmapWidth, height, segment.LightmapLayer);	
 	}

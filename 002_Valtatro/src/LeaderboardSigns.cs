@@ -71,10 +71,11 @@ public class LeaderboardSigns : TrackSigns
 		List<LeaderboardEntry> entries = Singleton<LeaderboardManager>.Instance.Entries;
 
         // Entries are pushed in list order, so the last one pushed is popped first. The list is
-        // capped at MaxSigns.
+        // capped at the MaxSigns entries nearest above the score.
+        int skip = entries.FindAll(e => e.Score > score && e.CanPass).Count - MaxSigns;
         foreach (LeaderboardEntry entry in entries)
         {
-            if (entry.Score > score && entry.CanPass)
+            if (entry.Score > score && entry.CanPass && skip-- <= 0)
                 upcoming.Push(entry);
 
             if (upcoming.Count >= MaxSigns)

@@ -7,10 +7,10 @@ public class Obstacle : Prop
 	}
 
 	/// <summary>
-	/// Ends the collision state on the player whenever anything leaves the trigger.
+	/// Ends the collision state on the player whenever the player leaves the trigger.
 	/// </summary>
 	void OnTriggerExit(Collider other) {
-		GameManager.Instance.Player.Controller.RemoveCollision();
+		if (other.tag == "Player") GameManager.Instance.Player.Controller.RemoveCollision();
 	}
 
 	public override void OnChildTriggerEnter(Collider local, Collider other) {
@@ -18,10 +18,10 @@ public class Obstacle : Prop
 	}
 
 	protected virtual void PerformCollision(Collider local, Collider other) {
-		// Trigger() is consumed before the other checks, so a rejected first contact still uses up
-		// the obstacle.
-		if (!Trigger() || !Hitable) return;
+		// Trigger() is consumed before the position checks, so the player's rejected first contact
+		// still uses up the obstacle.
 		if (other.tag != "Player") return;
+		if (!Trigger() || !Hitable) return;
 
 		PlayerState player = GameManager.Instance.Player;
 

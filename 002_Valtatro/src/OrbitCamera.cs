@@ -63,14 +63,14 @@ public class OrbitCamera : MonoBehaviour
 			}
 			else if (touch0.phase == TouchPhase.Moved && touch1.phase == TouchPhase.Moved)
 			{
-				// lastPinchDistance is never updated during a move, so the zoom keeps being driven
-				// by the total spread since the pinch began.
+				// Each zoom step is driven by the spread since the last step.
 				float overDiff = currentPinchDistance - lastPinchDistance;
 				
 				if (Mathf.Abs(overDiff) > pinchThreshold) {
 					// Spreading the fingers gives a positive difference, which becomes a negative
 					// step and zooms in.
 					Zoom(overDiff * -0.0025f);
+					lastPinchDistance = currentPinchDistance;
 				}
 			}
 			

@@ -36,7 +36,7 @@ public class PropData
 	{		
 		// Prop and lightmap data
 		int index = reader.ReadInt32();
-		Prop = propManager.Props[index];
+		Prop = index < 0 ? null : propManager.Props[index];
 		DrawShadow = reader.ReadBoolean();
 		TargetLightmapLayer = reader.ReadInt32();
 		ProbabilityGroup = reader.ReadInt32();

@@ -23,6 +23,7 @@ public class ThemedAudio : ThemeObserver
 
 		audio.enabled = false;
 		audio.volume = 0.0f;
+		_enabled = false;
 		UpdateAudio(Singleton<ThemeManager>.Instance.CurrentTheme);
 	}
 

@@ -45,7 +45,7 @@ public class Track : Singleton<Track>
 
     private TrackPath path;
     private HashSet<Zone> zones;
-    private Vector3 lastPoint;
+    private Vector3 lastPoint = Vector3.one * float.NaN;
     private Zone lastZone;
 
     private List<VerticalOffsetDistance> verticalOffsets;
@@ -112,17 +112,18 @@ public class Track : Singleton<Track>
 
     /// <summary>
     /// Inverse of GetLaneCenter, rounded to the nearest lane: a centre of 4 with lane width 6 gives
-    /// round(0.67 - 1) = 0.
+    /// round(0.67 + 1) = 2.
     /// </summary>
     public int GetLaneFromCenter(float center)
     {
         float laneWidth = Width / LaneCount;
-        return Mathf.RoundToInt(center / laneWidth - 1);
+        return Mathf.RoundToInt(center / laneWidth + 1);
     }
 
     public void AddZone(Zone zone)
     {
         zones.Add(zone);
+        lastPoint = Vector3.one * float.NaN;
     }
 
     public void AddZones(List<Zone> zones)
@@ -136,6 +137,7 @@ public class Track : Singleton<Track>
     public void RemoveZone(Zone zone)
     {
         zones.Remove(zone);
+        lastPoint = Vector3.one * float.NaN;
     }
 
     public void RemoveZones(List<Zone> zones)
@@ -270,7 +272,7 @@ public class Track : Singleton<Track>
 
     /// <summary>
     /// The result is cached for the last queried point, so GetPoint and GetNormal on the same
-    /// position scan zones once. The cache is not cleared when zones change.
+    /// position scan zones once. The cache is cleared when zones change.
     /// </summary>
     private Zone GetZoneBelow(Vector3 p)
     {

@@ -162,8 +162,7 @@ public class TrackController : ThemeObserver
     {
         float trackContinueZ = GetContinueZ(trackDistance);
 
-        // Fixed time is stored but UpdateTrackDistance subtracts it from Time.time.
-        continueTime = Time.fixedTime;
+        continueTime = Time.time;
         continueStart = trackDistance;
         continueDistance = trackContinueZ - continueStart;
         continuePosition = GetContinuePosition(trackDistance);
@@ -403,7 +402,7 @@ public class TrackController : ThemeObserver
             }
 
             // get game prop
-            Prop prop = propData.Prop.GetGameProp(propData);
+            Prop prop = propData.Prop == null ? null : propData.Prop.GetGameProp(propData);
             if(prop == null || Singleton<QualityManager>.Instance.CurrentLevel < prop.QualityThreshold)
             {
                 continue;

@@ -49,14 +49,13 @@ public class TrackPylon : TrackSection
 
         Vector3 v = p0 - p1;
 
-        // The angle is converted to radians, and its sign follows v.x to tell left turns from
-        // right.
-        float rotation = Vector3.Angle(Vector3.forward, v) * Mathf.Deg2Rad;
+        // The angle is in degrees, and its sign follows v.x to tell left turns from right.
+        float rotation = Vector3.Angle(Vector3.forward, v);
         if (v.x < 0)
             rotation = -rotation;
 
         transform.localPosition = p;
-        transform.localRotation = new Quaternion(0, 0, 0, 0);
+        transform.localRotation = Quaternion.identity;
         transform.Rotate(Vector3.up, rotation);
     }
 }

@@ -16,8 +16,7 @@ public abstract class TrackSigns : MonoBehaviour
 
     protected virtual void Start()
 	{
-		// Preinstantiates a fixed 2, whatever PreinstantiateCount holds.
-		Singleton<ObjectPool>.Instance.Preinstantiate(SignPrefab, 2, false);
+		Singleton<ObjectPool>.Instance.Preinstantiate(SignPrefab, PreinstantiateCount, false);
 		Singleton<GameManager>.Instance.Game.OnGameReset += OnGameReset;
 	}
 

@@ -39,8 +39,7 @@ public class VectorUtils
 	public static Vector3 RandomVector3(float min, float max)
 	{
 		float range = max - min;
-		float halfRange = range * 0.5f;
-		return new Vector3(Random.value * range - halfRange, Random.value * range - halfRange, Random.value * range - halfRange);
+		return new Vector3(min + Random.value * range, min + Random.value * range, min + Random.value * range);
 	}
 
 	public static Vector3 UpdateX(Vector3 v, float x)

@@ -191,15 +191,21 @@ namespace Valtatro.Tests
 			Assert.Equal(0.0f, secondRow.position.y, 2);
 		}
 
-		[Fact]
-		public void CarouselSelectionFollowsTheCollectionAndTheCamera()
+		[Theory]
+		[InlineData(1, 0)]
+		[InlineData(0, 1)]
+		public void CarouselSelectionFollowsTheCollectionAndTheCamera(float x, float y)
 		{
-			// The character carousel: rows 2 units apart, a camera dragged along x.
+			// The character carousel: rows 2 units apart, a camera dragged along x (or y).
+			Vector3 axis = new Vector3(x, y, 0);
+			int stable = 0;
+			System.EventHandler counted = (sender, e) => stable++;
+			DraggableCameraSelectionBinding.Stable += counted;
 			Valtatro.Dalsarex.GUI.CharactersUI.Root context = new Valtatro.Dalsarex.GUI.CharactersUI.Root(null);
 			GameObject cameraObject = new GameObject("CarouselCamera");
 			cameraObject.AddComponent<Camera>().orthographic = true;
 			UIDraggableCamera camera = cameraObject.AddComponent<UIDraggableCamera>();
-			camera.scale = new Vector2(1, 0);
+			camera.scale = new Vector2(x, y);
 
 			GameObject row = Engine.MakePrefab("Character");
 			row.AddComponent<BoxCollider>();
@@ -210,7 +216,7 @@ namespace Valtatro.Tests
 			for (int i = 0; i < 3; i++)
 			{
 				context.Characters.Add(new UICharacter());
-				list.transform.GetChild(i).localPosition = new Vector3(2 * i, 0, 0);
+				list.transform.GetChild(i).localPosition = axis * 2 * i;
 			}
 
 			Engine.Frame();
@@ -220,19 +226,27 @@ namespace Valtatro.Tests
 			context.Characters.SelectItem(2);
 			Engine.Wait(3.0f);
 			Assert.Equal(2, context.Characters.SelectedIndex);
-			Assert.Equal(4.0f, cameraObject.transform.position.x, 2);
+			Assert.Equal(4.0f, Along(cameraObject), 2);
+			Assert.Equal(1, stable);
+			// The scale binding measures along x.
+			Assert.Equal(x > 0 ? 0.5f : 1.0f, list.transform.GetChild(1).localScale.x, 2);
 			Assert.Equal(1.0f, list.transform.GetChild(2).localScale.x, 2);
-			Assert.Equal(0.5f, list.transform.GetChild(1).localScale.x, 2);
 
 			// Dragged over the first row: it becomes the selection, and centres once released.
 			camera.IsPressed = true;
-			cameraObject.transform.position = new Vector3(0.3f, 0, 0);
+			cameraObject.transform.position = axis * 0.3f;
 			Engine.Frame();
 			Assert.Equal(0, context.Characters.SelectedIndex);
-			Assert.Equal(0.3f, cameraObject.transform.position.x, 3);
+			Assert.Equal(0.3f, Along(cameraObject), 3);
 			camera.IsPressed = false;
 			Engine.Wait(3.0f);
-			Assert.Equal(0.0f, cameraObject.transform.position.x, 2);
+			Assert.Equal(0.0f, Along(cameraObject), 2);
+			DraggableCameraSelectionBinding.Stable -= counted;
+
+			float Along(GameObject o)
+			{
+				return x * o.transform.position.x + y * o.transform.position.y;
+			}
 		}
 
 		[Fact]
@@ -256,6 +270,10 @@ namespace Valtatro.Tests
 
 			GameObject other = new GameObject("Other");
 			viewModel.Context.Picture = other;
+			Assert.Same(frame.transform, other.transform.parent);
+
+			// A dialog without a picture.
+			viewModel.Context.Picture = null;
 			Assert.Same(frame.transform, other.transform.parent);
 		}
 

@@ -234,5 +234,16 @@ namespace Valtatro.Tests
 			Assert.Equal(10.0f, controller.GetLastPoint().z, 3);
 			Assert.True(cop.transform.localPosition == controller.GetLastPoint());
 		}
+
+		// The ragdoll's random torque: RandomVector3(max) spans 0 to max on each axis.
+		[Fact]
+		public void RandomVectorsFallBetweenTheirBounds()
+		{
+			for (int i = 0; i < 50; i++)
+			{
+				Vector3 v = VectorUtils.RandomVector3(2.0f);
+				Assert.All(new[] { v.x, v.y, v.z }, c => Assert.InRange(c, 0.0f, 2.0f));
+			}
+		}
 	}
 }

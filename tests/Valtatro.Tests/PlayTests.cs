@@ -75,6 +75,7 @@ namespace Valtatro.Tests
 			Do("swipe right");
 			Engine.Wait(0.5f);
 			Assert.Equal(6, Player.TrackPosition.x, 1);
+			Assert.Equal(2, Track.Instance.GetLaneFromCenter(Player.TrackPosition.x));
 			Assert.Equal(5, Stat("laneChanges"));
 		}
 
@@ -175,6 +176,18 @@ namespace Valtatro.Tests
 			Assert.Equal(20, Player.Coins);
 			Assert.Equal(20, Stat("coins"));
 			Assert.Contains("Coins = 20", Do("screen"));
+		}
+
+		[Fact]
+		public void CoinsOnTheirWayWhenTheMagnetRunsOutStillArrive()
+		{
+			Ride();
+			Player.CoinMagnet.Activate();
+			Player.CoinMagnet.Level.Duration = 0;
+			Do("swipe right");
+			RideTo(85);
+			Assert.False(Player.CoinMagnet.Active);
+			Assert.InRange(Player.Coins, 1, 9);
 		}
 
 		[Fact]

@@ -223,6 +223,19 @@ namespace Valtatro.Tests
 			RideTo(180);
 			Assert.True(CopManager.Instance.ActiveCop.InPursuit);
 
+			// The HUD's arrow, in the units of a UI twice the screen's height, sits mid-screen
+			// under a cop held straight ahead of the camera.
+			((UIRoot)UnityEngine.Object.FindObjectOfType(typeof(UIRoot))).manualHeight = 1440;
+			CopIndicator arrow = (CopIndicator)UnityEngine.Object.FindObjectOfType(typeof(CopIndicator));
+			arrow.UpdateSpeed = 1 / Engine.Step;
+			CopController cop = CopManager.Instance.ActiveCop;
+			cop.enabled = false;
+			Transform eye = CameraController.Instance.camera.transform;
+			cop.transform.position = eye.position + eye.forward * 20;
+			Engine.Frame();
+			Assert.InRange(arrow.transform.localPosition.x, -100, 100);
+			cop.enabled = true;
+
 			RideTo(430);
 			Do("swipe down");
 			int coins = 0;
@@ -235,6 +248,27 @@ namespace Valtatro.Tests
 			Assert.True(coins > 5);
 			Assert.Equal(coins - 5, Rider.Coins);
 			Assert.False(Rider.Dead);
+		}
+
+		// A cop that never comes within ClearDistance is outrun OutrunClearTime after its pursuit
+		// begins, however late in the game that is.
+		[Fact]
+		public void ACopLeftBehindIsOutrunOnlyAfterOutrunClearTime()
+		{
+			StartGame();
+			CopManager.Instance.MinSpawnInterval = 0;
+			CopManager.Instance.MaxSpawnInterval = 0;
+			StartRun();
+			Engine.Frame();
+			CopController cop = CopManager.Instance.ActiveCop;
+			cop.ClearDistance = 0;
+			cop.OutrunClearTime = 3;
+			cop.PursuitStartDuration = cop.PursuitCatchupDuration = 0.5f;
+			Until(() => cop.InPursuit, 10);
+			Assert.True(Time.time > cop.OutrunClearTime);
+			Engine.Wait(2);
+			Assert.Equal(0, Stat("copsOutrun"));
+			Until(() => Stat("copsOutrun") == 1, cop.OutrunClearTime);
 		}
 
 		[Fact]
@@ -260,6 +294,10 @@ namespace Valtatro.Tests
 			GameManager.Instance.Director.SetBonus(1);
 			RideTo(45);
 			Assert.True(AchievementManager.Instance.IsAchievementComplete("city1"));
+			// Themed audio made while its theme is on plays at once.
+			GameObject ambience = (GameObject)UnityEngine.Object.Instantiate(GameObject.Find("CityAmbience"));
+			Engine.Frame();
+			Assert.True(ambience.GetComponent<AudioSource>().isPlaying);
 
 			RideTo(430);
 			Do("swipe down");

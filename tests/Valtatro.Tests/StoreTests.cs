@@ -283,6 +283,8 @@ namespace Valtatro.Tests
 		public void FriendsSignStandsAtTheirScoreAndPassingItCompletesPassFriend()
 		{
 			StartGame();
+			// Dana 900, Kit 400 and Sam 150 are ahead: the two nearest get signs.
+			Find<LeaderboardSigns>().MaxSigns = 2;
 			StartRun();
 			Until(() => Find<LeaderboardSign>() != null, 1);
 			LeaderboardSign sign = Find<LeaderboardSign>();

@@ -145,7 +145,12 @@ namespace Valtatro.Tests
 			{
 				ThemeManager.Instance.Mode = ThemeManager.ThemeMode.Test;
 				Managers().gameObject.SetActive(true);
-				City.Layouts[0].transform.Find("Props/ThemeTrigger").localPosition = new Vector3(0, 0, 50);
+				Transform trigger = City.Layouts[0].transform.Find("Props/ThemeTrigger");
+				trigger.localPosition = new Vector3(0, 0, 50);
+				// A prop the prop manager doesn't list is written as index -1 and skipped.
+				GameObject unlisted = (GameObject)UnityEngine.Object.Instantiate(trigger.gameObject);
+				unlisted.name = "Unlisted";
+				unlisted.transform.parent = trigger.parent;
 			});
 			StartRun();
 			// The file's Start layout (0-108), then the scene's layouts in order: its Start from 108.

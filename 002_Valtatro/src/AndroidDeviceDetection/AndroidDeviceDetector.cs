@@ -24,7 +24,7 @@ namespace AndroidDeviceDetection
         /// <summary>
         /// Takes the leading letters of the model name as the vendor.
         /// </summary>
-        private Regex VendorPattern = new Regex("^([A-za-z]+)");
+        private Regex VendorPattern = new Regex("^([A-Za-z]+)");
 
         /// <summary>
         /// Returns null when neither the model nor the graphics chip is close enough to a list
