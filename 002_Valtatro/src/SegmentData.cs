@@ -24,7 +24,7 @@ public class SegmentData
 	{
 		// Segment and lightmap data
 		int segmentIndex = reader.ReadInt32();
-		Segment = segmentManager.Segments[segmentIndex];
+		Segment = segmentIndex < 0 ? null : segmentManager.Segments[segmentIndex];
 		DrawShadow = reader.ReadBoolean();
 		LightmapLayer = reader.ReadInt32();
 		TargetLightmapLayer = reader.ReadInt32();

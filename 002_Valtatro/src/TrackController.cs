@@ -465,7 +465,7 @@ public class TrackController : ThemeObserver
         foreach(SegmentData segment in lastPartition.Segments)
         {
             // check if segment is valid for this layout
-            if(!segment.IsActiveInLayout(currentLayout))
+            if(segment.Segment == null || !segment.IsActiveInLayout(currentLayout))
             {
                 continue;
             }

@@ -147,10 +147,15 @@ namespace Valtatro.Tests
 				Managers().gameObject.SetActive(true);
 				Transform trigger = City.Layouts[0].transform.Find("Props/ThemeTrigger");
 				trigger.localPosition = new Vector3(0, 0, 50);
-				// A prop the prop manager doesn't list is written as index -1 and skipped.
+				// A prop or segment the managers don't list is written as index -1 and skipped.
 				GameObject unlisted = (GameObject)UnityEngine.Object.Instantiate(trigger.gameObject);
 				unlisted.name = "Unlisted";
 				unlisted.transform.parent = trigger.parent;
+				Transform segments = City.Layouts[0].transform.Find("Segments");
+				GameObject extra = (GameObject)UnityEngine.Object.Instantiate(segments.GetChild(0).gameObject);
+				extra.name = "Extra";
+				extra.transform.GetChild(0).name = "Unlisted";
+				extra.transform.parent = segments;
 			});
 			StartRun();
 			// The file's Start layout (0-108), then the scene's layouts in order: its Start from 108.
